@@ -1,0 +1,13 @@
+using UnityEngine;
+	
+/// <summary>
+/// Parents the gift UI under this screen so it is destroyed with it.
+/// </summary>
+public class GuiGiftSend : UiScreen {
+	
+	void Start()
+	{	
+		GameObject ui = Instantiate(Resources.Load("UI/ui_gift_send")) as GameObject;
+		ui.transform.parent = transform;
+	}
+}
