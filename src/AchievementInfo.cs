@@ -7,6 +7,8 @@ using System;
 [System.Serializable]
 public class AchievementInfo : System.Object
 {
+    public enum Level { kBronze = 0, kSilver, kGold };
+    
     public Achievement.Type     type;            // type of feature to measure
     public int                  amount;          // amount to achieve
     public int                  idx;

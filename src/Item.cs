@@ -20,7 +20,9 @@ public class Item : IComparable
 		
 		kHead		= 4,
 		kTorso		= 5,
-		kLegs		= 6
+		kLegs		= 6,
+		
+		kAccessory	= kHead
 	};
 	
 	public bool			isEnabled = true;

@@ -25,7 +25,7 @@ public class UiManager : MonoBehaviour
 	/// The parameter is one comma-joined string, so commas inside the title or message split it
 	/// into extra fields.
 	/// </summary>
-	public static void AddAlert(string inTitle, string inMessage, string[] inButtons, bool inIsExitButton)
+	public static void AddAlert(string inTitle, string inMessage, string[] inButtons, bool inIsExitButton = false)
 	{
 		AddScreen("GuiAlert", 
 			inTitle + "," + inMessage + "," + (inIsExitButton ? "true" : "false") + "," + string.Join(",", inButtons));

@@ -1477,12 +1477,12 @@ public class User : MonoBehaviour
             return;
         }
         
-        if (!mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalGems].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalGems].bIsMultiRun)
+        if (!mRankAchievement.achievementInfos[(int)Achievement.Type.kCrystals].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.Type.kCrystals].bIsMultiRun)
         {
             IncrementParseUserInt("rankTotalGems", gems);
-            if (GetParseUserInt("rankTotalGems") >= mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalGems].amount)
+            if (GetParseUserInt("rankTotalGems") >= mRankAchievement.achievementInfos[(int)Achievement.Type.kCrystals].amount)
             {
-                mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalGems].bAchieved = true;
+                mRankAchievement.achievementInfos[(int)Achievement.Type.kCrystals].bAchieved = true;
                 Achievement.sInstance.LevelUpCheckNew();
             }
         }
@@ -1508,12 +1508,12 @@ public class User : MonoBehaviour
             default: break;
         }
 
-        if (!mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalKills].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalKills].bIsMultiRun)
+        if (!mRankAchievement.achievementInfos[(int)Achievement.Type.kInsects].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.Type.kInsects].bIsMultiRun)
         {
             IncrementParseUserInt("rankTotalKills", kills);
-            if (GetParseUserInt("rankTotalKills") >= mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalKills].amount)
+            if (GetParseUserInt("rankTotalKills") >= mRankAchievement.achievementInfos[(int)Achievement.Type.kInsects].amount)
             {
-                mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalKills].bAchieved = true;
+                mRankAchievement.achievementInfos[(int)Achievement.Type.kInsects].bAchieved = true;
                 Achievement.sInstance.LevelUpCheckNew();
             }
         }
@@ -1533,8 +1533,8 @@ public class User : MonoBehaviour
             IncrementParseUserFloat("totalRunNoKillls", distance);
         }
 
-        if ((!mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalDistance].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalDistance].bIsMultiRun)
-            || (!mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalNoKillDistance].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalNoKillDistance].bIsMultiRun))
+        if ((!mRankAchievement.achievementInfos[(int)Achievement.Type.kDistance].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.Type.kDistance].bIsMultiRun)
+            || (!mRankAchievement.achievementInfos[(int)Achievement.Type.kNoKillDistance].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.Type.kNoKillDistance].bIsMultiRun))
         {
             IncrementParseUserFloat("rankTotalDistance", distance);
             if (GetGameStats().GetInsects() == 0)
@@ -1542,15 +1542,15 @@ public class User : MonoBehaviour
                 IncrementParseUserFloat("rankRunNoKills", distance);
             }
             
-            if (GetParseUserFloat("rankTotalDistance") >= mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalDistance].amount)
+            if (GetParseUserFloat("rankTotalDistance") >= mRankAchievement.achievementInfos[(int)Achievement.Type.kDistance].amount)
             {
-                mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalDistance].bAchieved = true;
+                mRankAchievement.achievementInfos[(int)Achievement.Type.kDistance].bAchieved = true;
                 Achievement.sInstance.LevelUpCheckNew();
             }
 
-            if (GetParseUserFloat("rankRunNoKills") >= mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalNoKillDistance].amount)
+            if (GetParseUserFloat("rankRunNoKills") >= mRankAchievement.achievementInfos[(int)Achievement.Type.kNoKillDistance].amount)
             {
-                mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalNoKillDistance].bAchieved = true;
+                mRankAchievement.achievementInfos[(int)Achievement.Type.kNoKillDistance].bAchieved = true;
                 Achievement.sInstance.LevelUpCheckNew();
             }
         }
@@ -1565,12 +1565,12 @@ public class User : MonoBehaviour
         {
             return;
         }
-        if (!mRankAchievement.achievementInfos[(int)Achievement.AchievementType.RankByScore].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.AchievementType.RankByScore].bIsMultiRun)
+        if (!mRankAchievement.achievementInfos[(int)Achievement.Type.kScore].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.Type.kScore].bIsMultiRun)
         {
             IncrementParseUserInt("rankScore", score);
-            if (GetParseUserInt("rankScore") >= mRankAchievement.achievementInfos[(int)Achievement.AchievementType.RankByScore].amount)
+            if (GetParseUserInt("rankScore") >= mRankAchievement.achievementInfos[(int)Achievement.Type.kScore].amount)
             {
-                mRankAchievement.achievementInfos[(int)Achievement.AchievementType.RankByScore].bAchieved = true;
+                mRankAchievement.achievementInfos[(int)Achievement.Type.kScore].bAchieved = true;
                 Achievement.sInstance.LevelUpCheckNew();
             }
         }
@@ -1586,12 +1586,12 @@ public class User : MonoBehaviour
             return;
         }
         IncrementParseUserInt("totalAmmo", ammo);
-        if (!mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalAmmo].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalAmmo].bIsMultiRun)
+        if (!mRankAchievement.achievementInfos[(int)Achievement.Type.kAmmoUsed].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.Type.kAmmoUsed].bIsMultiRun)
         {
             IncrementParseUserInt("rankTotalAmmo", ammo);
-            if (GetParseUserInt("rankTotalAmmo") >= mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalAmmo].amount)
+            if (GetParseUserInt("rankTotalAmmo") >= mRankAchievement.achievementInfos[(int)Achievement.Type.kAmmoUsed].amount)
             {
-                mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalAmmo].bAchieved = true;
+                mRankAchievement.achievementInfos[(int)Achievement.Type.kAmmoUsed].bAchieved = true;
                 Achievement.sInstance.LevelUpCheckNew();
             }
         }
@@ -1604,12 +1604,12 @@ public class User : MonoBehaviour
             return;
         }
         IncrementParseUserInt("totalMounts", mount);
-        if (!mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalMounts].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalMounts].bIsMultiRun)
+        if (!mRankAchievement.achievementInfos[(int)Achievement.Type.kRides].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.Type.kRides].bIsMultiRun)
         {
             IncrementParseUserInt("rankMounts", mount);
-            if (GetParseUserInt("rankMounts") >= mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalMounts].amount)
+            if (GetParseUserInt("rankMounts") >= mRankAchievement.achievementInfos[(int)Achievement.Type.kRides].amount)
             {
-                mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalMounts].bAchieved = true;
+                mRankAchievement.achievementInfos[(int)Achievement.Type.kRides].bAchieved = true;
                 Achievement.sInstance.LevelUpCheckNew();
             }
         }
@@ -1623,12 +1623,12 @@ public class User : MonoBehaviour
             return;
         }
         IncrementParseUserInt("totalJumps", 1);
-        if (!mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalJumps].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalJumps].bIsMultiRun)
+        if (!mRankAchievement.achievementInfos[(int)Achievement.Type.kJumps].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.Type.kJumps].bIsMultiRun)
         {
             IncrementParseUserInt("rankJumps", 1);
-            if (GetParseUserInt("rankJumps") >= mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalJumps].amount)
+            if (GetParseUserInt("rankJumps") >= mRankAchievement.achievementInfos[(int)Achievement.Type.kJumps].amount)
             {
-                mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalJumps].bAchieved = true;
+                mRankAchievement.achievementInfos[(int)Achievement.Type.kJumps].bAchieved = true;
                 Achievement.sInstance.LevelUpCheckNew();
             }
         }
@@ -1640,12 +1640,12 @@ public class User : MonoBehaviour
             return;
         }
         IncrementParseUserInt("totalRolls", 1);
-        if (!mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalRolls].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalRolls].bIsMultiRun)
+        if (!mRankAchievement.achievementInfos[(int)Achievement.Type.kRolls].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.Type.kRolls].bIsMultiRun)
         {
             IncrementParseUserInt("rankRolls", 1);
-            if (GetParseUserInt("rankRolls") >= mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalRolls].amount)
+            if (GetParseUserInt("rankRolls") >= mRankAchievement.achievementInfos[(int)Achievement.Type.kRolls].amount)
             {
-                mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalRolls].bAchieved = true;
+                mRankAchievement.achievementInfos[(int)Achievement.Type.kRolls].bAchieved = true;
                 Achievement.sInstance.LevelUpCheckNew();
             }
         }
@@ -1657,12 +1657,12 @@ public class User : MonoBehaviour
             return;
         }
         IncrementParseUserInt("totalAmmoPickup", 1);
-        if (!mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalAmmoPickups].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalAmmoPickups].bIsMultiRun)
+        if (!mRankAchievement.achievementInfos[(int)Achievement.Type.kAmmoPickup].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.Type.kAmmoPickup].bIsMultiRun)
         {
             IncrementParseUserInt("rankAmmoPickup", 1);
-            if (GetParseUserInt("rankAmmoPickup") >= mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalAmmoPickups].amount)
+            if (GetParseUserInt("rankAmmoPickup") >= mRankAchievement.achievementInfos[(int)Achievement.Type.kAmmoPickup].amount)
             {
-                mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalAmmoPickups].bAchieved = true;
+                mRankAchievement.achievementInfos[(int)Achievement.Type.kAmmoPickup].bAchieved = true;
                 Achievement.sInstance.LevelUpCheckNew();
             }
         }
@@ -1674,12 +1674,12 @@ public class User : MonoBehaviour
             return;
         }
         IncrementParseUserInt("totalZombieHeads", 1);
-        if (!mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalZombieHeads].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalZombieHeads].bIsMultiRun)
+        if (!mRankAchievement.achievementInfos[(int)Achievement.Type.kZombieHeads].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.Type.kZombieHeads].bIsMultiRun)
         {
             IncrementParseUserInt("rankZombieHeads", 1);
-            if (GetParseUserInt("rankZombieHeads") >= mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalZombieHeads].amount)
+            if (GetParseUserInt("rankZombieHeads") >= mRankAchievement.achievementInfos[(int)Achievement.Type.kZombieHeads].amount)
             {
-                mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalZombieHeads].bAchieved = true;
+                mRankAchievement.achievementInfos[(int)Achievement.Type.kZombieHeads].bAchieved = true;
                 Achievement.sInstance.LevelUpCheckNew();
             }
         }
@@ -1692,12 +1692,12 @@ public class User : MonoBehaviour
             return;
         }
         IncrementParseUserInt("totalBumpAndRun", 1);
-        if (!mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalBumpNRun].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalBumpNRun].bIsMultiRun)
+        if (!mRankAchievement.achievementInfos[(int)Achievement.Type.kBumpAndRun].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.Type.kBumpAndRun].bIsMultiRun)
         {
             IncrementParseUserInt("rankBumpAndRun", 1);
-            if (GetParseUserInt("rankBumpAndRun") >= mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalBumpNRun].amount)
+            if (GetParseUserInt("rankBumpAndRun") >= mRankAchievement.achievementInfos[(int)Achievement.Type.kBumpAndRun].amount)
             {
-                mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalBumpNRun].bAchieved = true;
+                mRankAchievement.achievementInfos[(int)Achievement.Type.kBumpAndRun].bAchieved = true;
                 Achievement.sInstance.LevelUpCheckNew();
             }
         }
@@ -1710,12 +1710,12 @@ public class User : MonoBehaviour
             return;
         }
         IncrementParseUserInt("totalBoostPickups", 1);
-        if (!mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalBoostPickups].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalBoostPickups].bIsMultiRun)
+        if (!mRankAchievement.achievementInfos[(int)Achievement.Type.kBoosts].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.Type.kBoosts].bIsMultiRun)
         {
             IncrementParseUserInt("rankBoostPickups", 1);
-            if (GetParseUserInt("rankBoostPickups") >= mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalBoostPickups].amount)
+            if (GetParseUserInt("rankBoostPickups") >= mRankAchievement.achievementInfos[(int)Achievement.Type.kBoosts].amount)
             {
-                mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalBoostPickups].bAchieved = true;
+                mRankAchievement.achievementInfos[(int)Achievement.Type.kBoosts].bAchieved = true;
                 Achievement.sInstance.LevelUpCheckNew();
             }
         }
@@ -1727,12 +1727,12 @@ public class User : MonoBehaviour
         {
             return;
         }
-        if (!mRankAchievement.achievementInfos[(int)Achievement.AchievementType.Bulls].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.AchievementType.Bulls].bIsMultiRun)
+        if (!mRankAchievement.achievementInfos[(int)Achievement.Type.kBulls].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.Type.kBulls].bIsMultiRun)
         {
             IncrementParseUserInt("rankBulls", 1);
-            if (GetParseUserInt("rankBulls") >= mRankAchievement.achievementInfos[(int)Achievement.AchievementType.Bulls].amount)
+            if (GetParseUserInt("rankBulls") >= mRankAchievement.achievementInfos[(int)Achievement.Type.kBulls].amount)
             {
-                mRankAchievement.achievementInfos[(int)Achievement.AchievementType.Bulls].bAchieved = true;
+                mRankAchievement.achievementInfos[(int)Achievement.Type.kBulls].bAchieved = true;
                 Achievement.sInstance.LevelUpCheckNew();
             }
         }
@@ -1740,12 +1740,12 @@ public class User : MonoBehaviour
 
     public void IncremenetCrows()
     {
-        if (!mRankAchievement.achievementInfos[(int)Achievement.AchievementType.Crows].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.AchievementType.Crows].bIsMultiRun)
+        if (!mRankAchievement.achievementInfos[(int)Achievement.Type.kCrows].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.Type.kCrows].bIsMultiRun)
         {
             IncrementParseUserInt("rankCrows", 1);
-            if (GetParseUserInt("rankCrows") >= mRankAchievement.achievementInfos[(int)Achievement.AchievementType.Crows].amount)
+            if (GetParseUserInt("rankCrows") >= mRankAchievement.achievementInfos[(int)Achievement.Type.kCrows].amount)
             {
-                mRankAchievement.achievementInfos[(int)Achievement.AchievementType.Crows].bAchieved = true;
+                mRankAchievement.achievementInfos[(int)Achievement.Type.kCrows].bAchieved = true;
                 Achievement.sInstance.LevelUpCheckNew();
             }
         }
@@ -1753,12 +1753,12 @@ public class User : MonoBehaviour
 
     public void IncrementGravityGem()
     {
-        if (!mRankAchievement.achievementInfos[(int)Achievement.AchievementType.GravityGems].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.AchievementType.GravityGems].bIsMultiRun)
+        if (!mRankAchievement.achievementInfos[(int)Achievement.Type.kGravityGems].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.Type.kGravityGems].bIsMultiRun)
         {
             IncrementParseUserInt("rankGravityGems", 1);
-            if (GetParseUserInt("rankGravityGems") >= mRankAchievement.achievementInfos[(int)Achievement.AchievementType.GravityGems].amount)
+            if (GetParseUserInt("rankGravityGems") >= mRankAchievement.achievementInfos[(int)Achievement.Type.kGravityGems].amount)
             {
-                mRankAchievement.achievementInfos[(int)Achievement.AchievementType.GravityGems].bAchieved = true;
+                mRankAchievement.achievementInfos[(int)Achievement.Type.kGravityGems].bAchieved = true;
                 Achievement.sInstance.LevelUpCheckNew();
             }
         }
@@ -1766,12 +1766,12 @@ public class User : MonoBehaviour
 
     public void IncrementHexaCoins()
     {
-        if (!mRankAchievement.achievementInfos[(int)Achievement.AchievementType.GravityGems].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.AchievementType.GravityGems].bIsMultiRun)
+        if (!mRankAchievement.achievementInfos[(int)Achievement.Type.kHexaCoins].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.Type.kHexaCoins].bIsMultiRun)
         {
             IncrementParseUserInt("rankHexaCoins", 1);
-            if (GetParseUserInt("rankHexaCoins") >= mRankAchievement.achievementInfos[(int)Achievement.AchievementType.GravityGems].amount)
+            if (GetParseUserInt("rankHexaCoins") >= mRankAchievement.achievementInfos[(int)Achievement.Type.kHexaCoins].amount)
             {
-                mRankAchievement.achievementInfos[(int)Achievement.AchievementType.GravityGems].bAchieved = true;
+                mRankAchievement.achievementInfos[(int)Achievement.Type.kHexaCoins].bAchieved = true;
                 Achievement.sInstance.LevelUpCheckNew();
             }
         }
@@ -1784,12 +1784,12 @@ public class User : MonoBehaviour
             return;
         }
         IncrementParseUserInt("totalBumpAndGun", 1);
-        if (!mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalBumpNGun].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalBumpNGun].bIsMultiRun)
+        if (!mRankAchievement.achievementInfos[(int)Achievement.Type.kBumpAndGun].bAchieved && mRankAchievement.achievementInfos[(int)Achievement.Type.kBumpAndGun].bIsMultiRun)
         {
             IncrementParseUserInt("rankBumpAndGun", 1);
-            if (GetParseUserInt("rankBumpAndGun") >= mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalBumpNGun].amount)
+            if (GetParseUserInt("rankBumpAndGun") >= mRankAchievement.achievementInfos[(int)Achievement.Type.kBumpAndGun].amount)
             {
-                mRankAchievement.achievementInfos[(int)Achievement.AchievementType.TotalBumpNGun].bAchieved = true;
+                mRankAchievement.achievementInfos[(int)Achievement.Type.kBumpAndGun].bAchieved = true;
                 Achievement.sInstance.LevelUpCheckNew();
             }
         }

@@ -1,0 +1,129 @@
+// The start's commands, one a line; Execute returns the text to print (null after quit):
+//   wait SECONDS, tap NAME, swipe left|right|up|down, alert LABEL, gui LABEL, type TEXT,
+//   key escape, screen, quit. After each input command a few frames run so its effects show.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+public static class Commands
+{
+	const float Settle = 0.1f;
+
+	public static string FindAssets()
+	{
+		foreach (string start in new string[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+			for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+				if (File.Exists(Path.Combine(d.FullName, "Assets", "Scenes", "scenes.json")))
+					return Path.Combine(d.FullName, "Assets");
+		return null;
+	}
+
+	public static string Execute(string line)
+	{
+		line = line.Trim();
+		if (line == "" || line.StartsWith("#"))
+			return "";
+		int space = line.IndexOf(' ');
+		string cmd = space < 0 ? line : line.Substring(0, space), arg = space < 0 ? "" : line.Substring(space + 1).Trim();
+		switch (cmd)
+		{
+		case "wait":
+			float seconds;
+			if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+				return "error: wait needs seconds";
+			Engine.Run(seconds);
+			return "";
+		case "tap":
+			GameObject go = FindTappable(arg) ?? GameObject.Find(arg);
+			if (go == null)
+				return "error: no active object " + arg;
+			Engine.Tap(go);
+			break;
+		case "swipe":
+			Vector2 dir = arg == "left" ? new Vector2(-1, 0) : arg == "right" ? new Vector2(1, 0) : arg == "up" ? new Vector2(0, 1) : arg == "down" ? new Vector2(0, -1) : Vector2.zero;
+			if (dir.x == 0 && dir.y == 0)
+				return "error: swipe left|right|up|down";
+			Engine.Swipe(dir);
+			break;
+		case "alert":
+			if (AndroidBridge.OpenAlert == null)
+				return "error: no open alert";
+			AndroidBridge.Press(arg);
+			Engine.Frame();
+			break;
+		case "gui":
+			Engine.PressGui(arg);
+			break;
+		case "type":
+			Engine.TypeGui(arg);
+			break;
+		case "key":
+			if (arg != "escape")
+				return "error: only key escape";
+			Engine.KeyEscape();
+			break;
+		case "screen":
+			return Screen();
+		case "quit":
+			Engine.Quit();
+			return null;
+		default:
+			return "error: unknown command " + cmd;
+		}
+		Engine.Run(Settle);
+		return "";
+	}
+
+	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
+	static bool Tappable(GameObject go)
+	{
+		if (go.GetComponent<Collider>() == null)
+			return false;
+		foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
+			if (Engine.Receives(b, "OnMouseDown") || Engine.Receives(b, "OnMouseUp"))
+				return true;
+		return false;
+	}
+
+	static List<GameObject> TappableObjects()
+	{
+		List<GameObject> found = new List<GameObject>();
+		foreach (Collider c in UnityEngine.Object.FindObjectsOfType(typeof(Collider)))
+			if (!found.Contains(c.gameObject) && Tappable(c.gameObject))
+				found.Add(c.gameObject);
+		return found;
+	}
+
+	static GameObject FindTappable(string name)
+	{
+		foreach (GameObject go in TappableObjects())
+			if (go.name == name)
+				return go;
+		return null;
+	}
+
+	static string Screen()
+	{
+		StringBuilder sb = new StringBuilder();
+		List<string> screens = new List<string>();
+		if (UiManager.sInstance != null)
+			foreach (Transform child in UiManager.sInstance.transform)
+				if (child.GetComponent<UiScreen>() != null)
+					screens.Add(child.name + (child.gameObject.activeInHierarchy ? "" : " (inactive)"));
+		sb.AppendLine("screens: " + string.Join(", ", screens));
+		foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)))
+			sb.AppendLine("text: " + PathOf(t.transform) + " = \"" + t.text + "\"");
+		foreach (GameObject go in TappableObjects())
+			sb.AppendLine("tap: " + PathOf(go.transform));
+		string[] alert = AndroidBridge.OpenAlert;
+		if (alert != null)
+			sb.AppendLine("alert: " + alert[0] + " - " + alert[1] + " [" + string.Join("] [", alert, 2, alert.Length - 2) + "]");
+		foreach (string control in Engine.GuiControls)
+			sb.AppendLine("gui: " + control);
+		return sb.ToString().TrimEnd();
+	}
+}
