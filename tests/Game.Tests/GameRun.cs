@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// One start of the game on the real layouts, from its own data folder, driven by the start's
+/// commands. Disposing quits it, as closing the player would.
+/// </summary>
+public sealed class GameRun : IDisposable
+{
+	public readonly string DataFolder;
+	public readonly List<string> Log = new List<string>();
+
+	public GameRun(string dataFolder = null, string fbAccount = null, string parseData = null)
+	{
+		DataFolder = dataFolder ?? Directory.CreateTempSubdirectory("game-test").FullName;
+		Environment.SetEnvironmentVariable("FB_ACCOUNT", fbAccount);
+		Environment.SetEnvironmentVariable("PARSE_DATA", parseData);
+		Engine.Log += OnLog;
+		Engine.Boot(Commands.FindAssets(), DataFolder);
+		Engine.Frame();
+	}
+
+	void OnLog(string line)
+	{
+		lock (Log)
+			Log.Add(line);
+	}
+
+	/// <summary>Runs the commands and returns what they printed.</summary>
+	public string Do(params string[] commands)
+	{
+		StringBuilder printed = new StringBuilder();
+		foreach (string command in commands)
+		{
+			string output = Commands.Execute(command);
+			if (!string.IsNullOrEmpty(output))
+				printed.AppendLine(output);
+			if (output != null && output.StartsWith("error:"))
+				throw new InvalidOperationException(command + ": " + output);
+		}
+		return printed.ToString();
+	}
+
+	public string Screen()
+	{
+		return Do("screen");
+	}
+
+	/// <summary>From the logo to the home screen of a first launch: declines the upsell, taps the title.</summary>
+	public GameRun ToHome()
+	{
+		Do("wait 8", "tap btn_no", "wait 1", "tap title", "wait 3");
+		return this;
+	}
+
+	public void Dispose()
+	{
+		Engine.Quit();
+		Engine.Log -= OnLog;
+	}
+}
