@@ -1,5 +1,5 @@
 // The start's commands, one a line; Execute returns the text to print (null after quit):
-//   wait SECONDS, tap NAME, swipe left|right|up|down, alert LABEL, gui LABEL, type TEXT,
+//   wait SECONDS, tap NAME (or the path that screen prints), swipe left|right|up|down [NAME] (starting on that object), alert LABEL, gui LABEL, type TEXT,
 //   key escape, screen, quit. After each input command a few frames run so its effects show.
 using System;
 using System.Collections.Generic;
@@ -43,10 +43,15 @@ public static class Commands
 			Engine.Tap(go);
 			break;
 		case "swipe":
+			string[] swipe = arg.Split(new char[] { ' ' }, 2);
+			GameObject on = swipe.Length > 1 ? FindTappable(swipe[1]) ?? GameObject.Find(swipe[1]) : null;
+			if (swipe.Length > 1 && on == null)
+				return "error: no active object " + swipe[1];
+			arg = swipe[0];
 			Vector2 dir = arg == "left" ? new Vector2(-1, 0) : arg == "right" ? new Vector2(1, 0) : arg == "up" ? new Vector2(0, 1) : arg == "down" ? new Vector2(0, -1) : Vector2.zero;
 			if (dir.x == 0 && dir.y == 0)
 				return "error: swipe left|right|up|down";
-			Engine.Swipe(dir);
+			Engine.Swipe(dir, on);
 			break;
 		case "alert":
 			if (AndroidBridge.OpenAlert == null)
@@ -77,11 +82,30 @@ public static class Commands
 		return "";
 	}
 
-	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+	// An object's path; among siblings of the same name the second and later get #2, #3, ...
+	static string PathOf(Transform t)
+	{
+		string name = t.name;
+		if (t.parent != null)
+		{
+			int same = 0, index = 0;
+			foreach (Transform sibling in t.parent)
+				if (sibling.name == t.name)
+				{
+					same++;
+					if (sibling == t)
+						index = same;
+				}
+			if (index > 1)
+				name += "#" + index;
+		}
+		return t.parent == null ? name : PathOf(t.parent) + "/" + name;
+	}
 
 	static bool Tappable(GameObject go)
 	{
-		if (go.GetComponent<Collider>() == null)
+		Collider collider = go.GetComponent<Collider>();
+		if (collider == null || !collider.enabled)
 			return false;
 		foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
 			if (Engine.Receives(b, "OnMouseDown") || Engine.Receives(b, "OnMouseUp"))
@@ -101,7 +125,7 @@ public static class Commands
 	static GameObject FindTappable(string name)
 	{
 		foreach (GameObject go in TappableObjects())
-			if (go.name == name)
+			if (go.name == name || PathOf(go.transform) == name)
 				return go;
 		return null;
 	}

@@ -102,6 +102,7 @@ public class ErMover : MonoBehaviour
 	private void Start()
     {
         mVel = default(Vector3);
+        mSpeed = speed;
     }
 
 	///

@@ -83,6 +83,8 @@ public class GameStats
 		mIsRunning = true;
 
 		mAmmoPickups = 0;
+		mZombieHeads = 0;
+		mClownZombieHeads = 0;
 		mBoostsPickup = 0;
 		mChasedCount = 0;
 		mHexaCoins = 0;

@@ -182,7 +182,7 @@ public class GiftManager : MonoBehaviour
 	private IEnumerator _LoadParseUserGifts ()
 	{
 		ParseQuery<ParseObject> query = ParseObject.GetQuery ("UserGift");
-		query.WhereEqualTo ("toUser", ParseUser.CurrentUser);
+		query = query.WhereEqualTo ("toUser", ParseUser.CurrentUser);
 		
 		Task<IEnumerable<ParseObject>> t = query.FindAsync ();
 		while (!t.IsCompleted) yield return null;

@@ -135,6 +135,9 @@ public class UiManager : MonoBehaviour
 	{
 		for (int i = 0; i < sInstance.mScreens.Count; i++) 
 		{
+			// Deactivated at once so GameObject.Find (AddScreen's GuiHome check) no longer sees a
+			// screen whose Destroy only takes effect at the end of the frame.
+			sInstance.mScreens[i].gameObject.SetActive(false);
 			Destroy(sInstance.mScreens[i].gameObject);
 		}
 		

@@ -39,8 +39,8 @@ public class UiStoreSlot : MonoBehaviour
 
 	void Start()
 	{
-		expand.SetActive(true);
-		collapse.SetActive(false);
+		expand.SetActive(false);
+		collapse.SetActive(true);
 		sSlot = null;
 	}
 

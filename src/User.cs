@@ -1041,7 +1041,7 @@ public class User : MonoBehaviour
 
     void OnGuiAlertClick(string inButtonName)
     {
-        if (inButtonName == "Share High Score")
+        if (inButtonName == "Share on Facebook")
         {
             Dictionary<string, string[]> properties = new Dictionary<string, string[]>();
 

@@ -6,8 +6,9 @@
 // (score optional, 0 when missing). Without the file, login answers an error.
 // FB.API answers: GET "/me" and "/me?fields=..." (id, name, first_name = first word of name,
 // and the friends when the query names them), "/ID/picture?width=&height=" (a blank texture),
-// "/APPID/scores" (the player and friends in Facebook's scores shape), POST "/me/scores" (the
-// score is written back to the file). Feed and AppRequest print what would be posted.
+// "/APPID/scores" (the player and friends in Facebook's scores shape), POST "/me/scores" (a
+// score above 0, as the Graph API asks, is written back to the file). Feed and AppRequest
+// print what would be posted.
 // Answers arrive on the next frame, as the SDK's do (FB.Init answers at once).
 using System;
 using System.Collections;
@@ -252,12 +253,16 @@ public static class FB
 			text = Json.Serialize(new Dictionary<string, object> { { "data", Scores() } });
 		}
 		else if (method == Facebook.HttpMethod.POST && path == "/me/scores" && formData != null &&
-			long.TryParse(formData.GetValueOrDefault("score"), out score))
+			long.TryParse(formData.GetValueOrDefault("score"), out score) && score > 0)
 		{
 			sAccount["score"] = score;
 			File.WriteAllText(sAccountPath, Json.Serialize(sAccount));
 			Debug.Log("FB score posted for " + sAccount["name"] + ": " + score);
 			text = "true";
+		}
+		else if (method == Facebook.HttpMethod.POST && path == "/me/scores")
+		{
+			error = "(#100) score must be a number above 0";
 		}
 		else
 		{

@@ -11,7 +11,7 @@ using UnityEngine;
 public class PluginHost : MonoBehaviour
 {
 	static PluginHost sHost;
-	static List<Action> sQueue = new List<Action>();
+	static List<KeyValuePair<int, Action>> sQueue = new List<KeyValuePair<int, Action>>();
 
 	/// <summary>
 	/// Called by each stand-in before it uses its state.
@@ -39,18 +39,19 @@ public class PluginHost : MonoBehaviour
 	public static void Later(Action action)
 	{
 		Check();
-		sQueue.Add(action);
+		sQueue.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
 	}
 
 	void Update()
 	{
-		List<Action> now = new List<Action>(sQueue);
-		sQueue.Clear();
-		foreach (Action a in now)
+		// Only what was asked in an earlier frame: an answer never comes in the frame of its call.
+		List<KeyValuePair<int, Action>> now = sQueue.FindAll(a => a.Key < Time.frameCount);
+		sQueue.RemoveAll(a => a.Key < Time.frameCount);
+		foreach (KeyValuePair<int, Action> a in now)
 		{
 			try
 			{
-				a();
+				a.Value();
 			}
 			catch (Exception e)
 			{

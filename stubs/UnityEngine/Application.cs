@@ -67,12 +67,19 @@ namespace UnityEngine
 			targetFrameRate = -1;
 		}
 
-		internal static void EndFrame()
+		// Additive loads finish within the frame, before its end-of-frame coroutines; other loads
+		// after them, at the frame's end.
+		internal static void EndFrame(bool additiveOnly)
 		{
-			while (sLoads.Count > 0)
+			for (int i = 0; i < sLoads.Count; )
 			{
-				KeyValuePair<int, AsyncOperation> load = sLoads[0];
-				sLoads.RemoveAt(0);
+				KeyValuePair<int, AsyncOperation> load = sLoads[i];
+				if (additiveOnly && load.Value == null)
+				{
+					i++;
+					continue;
+				}
+				sLoads.RemoveAt(i);
 				LoadNow(load.Key, load.Value);
 			}
 		}

@@ -96,11 +96,13 @@ namespace UnityEngine
 			Frame();
 		}
 
-		// Mouse down at the centre, dragged 200 px over four frames, then released.
-		public static void Swipe(Vector2 direction)
+		// Mouse down at the centre, dragged 200 px over four frames, then released; a swipe that
+		// starts on an object gives it OnMouseDown and OnMouseUp.
+		public static void Swipe(Vector2 direction, GameObject on = null)
 		{
 			Vector3 start = new Vector3(Screen.width / 2, Screen.height / 2, 0);
 			Input.SetMouse(start, true);
+			sMouseDown = on;
 			Frame();
 			for (int i = 1; i <= 4; i++)
 			{
@@ -108,6 +110,7 @@ namespace UnityEngine
 				Frame();
 			}
 			Input.SetMouse(Input.mousePosition, false);
+			sMouseUp = on;
 			Frame();
 		}
 
@@ -140,10 +143,7 @@ namespace UnityEngine
 			RunInvokes();
 			RunCoroutines(false);
 			Pass(list, "LateUpdate");
-			GUI.BeginPass();
-			Pass(sBehaviours.ToArray(), "OnGUI");
-			GUI.EndPass();
-			RunCoroutines(true);
+			// Destroys take effect after the updates, before drawing and the end of the frame.
 			foreach (KeyValuePair<Object, double> d in sDestroys.ToArray())
 				if (d.Value <= Time.sTime)
 				{
@@ -152,7 +152,12 @@ namespace UnityEngine
 				}
 			sObjects.RemoveAll(go => go.mDestroyed);
 			sBehaviours.RemoveAll(b => b.mDestroyed);
-			Application.EndFrame();
+			GUI.BeginPass();
+			Pass(sBehaviours.ToArray(), "OnGUI");
+			GUI.EndPass();
+			Application.EndFrame(true);
+			RunCoroutines(true);
+			Application.EndFrame(false);
 		}
 
 		static bool Active(MonoBehaviour b) { return !b.mDestroyed && b.enabled && b.mGameObject.mLive; }

@@ -143,7 +143,7 @@ namespace UnityEngine
 		static void SetMembers(object target, JsonElement obj, Context ctx)
 		{
 			foreach (JsonProperty p in obj.EnumerateObject())
-				if (p.Name != "type")
+				if (p.Name != "type" || !(target is Component))
 					SetMember(target, p.Name, p.Value, ctx);
 		}
 
