@@ -1,0 +1,237 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class RunTests
+{
+	/// <summary>Home, play, and through the cutscene and the 3-2-1 until the player runs.</summary>
+	static GameRun StartRun(int medpacks = 0)
+	{
+		GameRun game = new GameRun().ToHome();
+		User.sInstance.SetItemCount("Medpack", medpacks);
+		game.Do("tap btn_play", "wait 7");
+		Assert.Equal("InGame", Application.loadedLevelName);
+		return game;
+	}
+
+	static GameStats Stats { get { return User.sInstance.GetGameStats(); } }
+	static Vector3 Player { get { return ErController.sInstance.transform.position; } }
+
+	[Fact]
+	public void PlayerRunsChangesLaneJumpsRollsAndCollectsGems()
+	{
+		using (GameRun game = StartRun())
+		{
+			Assert.True(ErController.sInstance.GetIsRunning());
+			Assert.True(ErController.sInstance.GetVelocityZ() > 0);
+
+			game.Do("swipe up", "wait 0.2");
+			Assert.True(Player.y > 1f);
+			Assert.Equal(1, Stats.GetJumps());
+			game.Do("wait 1.3", "swipe down", "wait 0.2");
+			Assert.Equal(1, Stats.GetRolls());
+			// The left lane is the last: a second swipe left keeps the player there.
+			game.Do("wait 0.5", "swipe left", "wait 0.5", "swipe left", "wait 0.5");
+			Assert.Equal(-11f, Player.x, 1);
+			Assert.True(ErController.sInstance.GetIsRunning());
+
+			Assert.True(Stats.GetGems() > 0);
+			Assert.True(Stats.GetScore() > 0);
+			string hud = game.Screen();
+			Assert.Contains("iconGems/gems = \"" + Stats.GetGems() + "\"", hud);
+			Assert.Matches("iconScore/score = \"[1-9][0-9]*\"", hud);
+		}
+	}
+}
+
+public class CrashTests
+{
+	static GameStats Stats { get { return User.sInstance.GetGameStats(); } }
+
+	/// <summary>A run that jumps the first barrier and then runs head-on into the wall past the first chunk.</summary>
+	static GameRun CrashIntoWall(int medpacks)
+	{
+		GameRun game = new GameRun().ToHome();
+		User.sInstance.SetItemCount("Medpack", medpacks);
+		game.Do("tap btn_play", "wait 7", "swipe up");
+		for (int frames = 0; frames < 300 && ErController.sInstance.GetIsRunning(); frames++)
+			Engine.Frame();
+		Assert.False(ErController.sInstance.GetIsRunning());
+		Assert.True(Stats.GetDistance() > 240);
+		// The continue and no buttons take presses 1 and 1.5 seconds after they show.
+		game.Do("wait 1.6");
+		return game;
+	}
+
+	[Fact]
+	public void ContinueSpendsAMedpackAndTheRunGoesOn()
+	{
+		using (GameRun game = CrashIntoWall(3))
+		{
+			string panel = game.Screen();
+			Assert.Contains("continue_panel/cost = \"1\"", panel);
+			Assert.Contains("continue_panel/medpacks = \"3\"", panel);
+			game.Do("tap continue", "wait 1");
+			Assert.True(ErController.sInstance.GetIsRunning());
+			Assert.Equal(2, User.sInstance.GetItemCount("Medpack"));
+			Assert.Equal(1, Stats.GetMedpacks());
+		}
+	}
+
+	[Fact]
+	public void ContinueWithoutMedpacksGoesToBillingWhichAnswersUnpaidAndTheRunEnds()
+	{
+		using (GameRun game = CrashIntoWall(0))
+		{
+			game.Do("tap continue", "wait 1");
+			Assert.Contains(game.Log, line => line.Contains("purchaseProduct medpack_01"));
+			Assert.False(ErController.sInstance.GetIsRunning());
+			Assert.Equal(0, User.sInstance.GetItemCount("Medpack"));
+			game.Do("alert Continue", "wait 12");
+			Assert.Contains("screens: GuiResults", game.Screen());
+		}
+	}
+
+	[Fact]
+	public void ResultsAddTheGemsToTheCoinsSaveTheHighScoreAndGoHomeOrPlayAgain()
+	{
+		using (GameRun game = CrashIntoWall(0))
+		{
+			game.Do("tap no", "wait 2");
+			int gems = Stats.GetGems();
+			string results = game.Screen();
+			Assert.Contains("screens: GuiResults", results);
+			Assert.Contains("uiEndGame(Clone)/gems = \"" + gems + "\"", results);
+			Assert.True(gems > 0);
+			Assert.Equal(2000 + gems, User.sInstance.GetGems());
+			Assert.True(User.sInstance.GetHighScore(-1) > 0);
+			Assert.Contains("NEW HIGH SCORE", results);
+
+			game.Do("tap play", "wait 2");
+			Assert.Equal("InGame", Application.loadedLevelName);
+			Assert.Equal(0, Stats.GetGems());
+		}
+		using (GameRun game = CrashIntoWall(0))
+		{
+			game.Do("tap no", "wait 2", "tap home", "wait 3");
+			Assert.Equal("Transition", Application.loadedLevelName);
+			Assert.Contains("screens: GuiHome", game.Screen());
+		}
+	}
+
+	[Fact]
+	public void PauseRestartsOrResumesAfterTheCountdownOrGoesHome()
+	{
+		using (GameRun game = new GameRun().ToHome())
+		{
+			game.Do("tap btn_play", "wait 7.5", "tap pause", "wait 1");
+			Assert.Contains("screens: GuiInGame, GuiPaused", game.Screen());
+			float distance = Stats.GetDistance();
+			game.Do("wait 1");
+			Assert.Equal(distance, Stats.GetDistance());
+
+			game.Do("tap restart", "wait 0.5", "tap btn_yes", "wait 2");
+			Assert.True(Stats.GetDistance() < distance);
+
+			game.Do("wait 4", "tap pause", "wait 1", "tap musicMute");
+			Assert.True(MusicTrackManager.sInstance.IsMute());
+			distance = Stats.GetDistance();
+			game.Do("tap exit", "wait 0.5");
+			Assert.Equal(distance, Stats.GetDistance());
+			game.Do("wait 1.5");
+			Assert.True(Stats.GetDistance() > distance);
+		}
+		using (GameRun game = new GameRun().ToHome())
+		{
+			game.Do("tap btn_play", "wait 7.5", "tap pause", "wait 1", "tap home", "wait 0.5", "tap btn_yes", "wait 3");
+			Assert.Contains("screens: GuiHome", game.Screen());
+		}
+	}
+}
+
+public class RunRuleTests
+{
+	static GameStats Stats { get { return User.sInstance.GetGameStats(); } }
+
+	/// <summary>A solid obstacle riding on the chunk ahead, which scrolls toward the player.</summary>
+	static void PlaceObstacle(Vector3 position, Vector3 size)
+	{
+		GameObject block = new GameObject("test_block");
+		block.layer = 12;
+		block.AddComponent<BoxCollider>().size = size;
+		block.transform.position = position;
+		Transform a = GameObject.Find("Chunk_A").transform, b = GameObject.Find("Chunk_B").transform;
+		block.transform.parent = a.position.z > b.position.z ? a : b;
+	}
+
+	[Fact]
+	public void ASideHitBumpsBackToTheLaneAndAHeadOnHitCrashes()
+	{
+		using (GameRun game = new GameRun().ToHome())
+		{
+			game.Do("tap btn_play", "wait 7", "swipe up", "wait 1.2");
+			Assert.True(ErController.sInstance.GetIsRunning());
+
+			PlaceObstacle(new Vector3(11, 3, 5), new Vector3(4, 6, 30));
+			game.Do("swipe right", "wait 0.5");
+			Assert.True(ErController.sInstance.GetIsRunning());
+			Assert.Equal(0f, ErController.sInstance.GetTargetX());
+
+			game.Do("wait 1");
+			PlaceObstacle(new Vector3(0, 3, 20), new Vector3(4, 6, 2));
+			for (int frames = 0; frames < 60 && ErController.sInstance.GetIsRunning(); frames++)
+				Engine.Frame();
+			Assert.False(ErController.sInstance.GetIsRunning());
+			Assert.True(Stats.GetDistance() < 280);
+		}
+	}
+
+	[Fact]
+	public void ContinueCostsMoreMedpacksTheMoreBagsWerePassed()
+	{
+		using (GameRun game = new GameRun().ToHome())
+		{
+			User.sInstance.SetItemCount("Medpack", 5);
+			game.Do("tap btn_play", "wait 7", "swipe up");
+			for (int frames = 0; frames < 300 && ErController.sInstance.GetIsRunning(); frames++)
+				Engine.Frame();
+			typeof(ErChunkManager).GetField("mTotalBags", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ErChunkManager.sInstance, 15);
+			game.Do("wait 1.6", "tap continue", "wait 1");
+			Assert.True(ErController.sInstance.GetIsRunning());
+			Assert.Equal(3, User.sInstance.GetItemCount("Medpack"));
+		}
+	}
+
+	[Fact]
+	public void ScoreIsWholeDistanceTimesTheKillMultiplierAndGemsTimesTheCoinMultiplier()
+	{
+		using (GameRun game = new GameRun().ToHome())
+		{
+			GameStats stats = new GameStats();
+			stats.Reset();
+			stats.IncrementDistance(10.6f);
+			Assert.Equal(10, stats.GetScore());
+			stats.IncrementDistance(0.5f);
+			Assert.Equal(11, stats.GetScore());
+
+			// Kills raise the multiplier at User.numZombiesNextMultiplier (100, then 250 more).
+			for (int i = 0; i < 99; i++)
+				stats.IncrementInsects();
+			Assert.Equal(1, stats.GetMultiplier());
+			stats.IncrementInsects();
+			Assert.Equal(2, stats.GetMultiplier());
+			stats.IncrementDistance(2f);
+			Assert.Equal(15, stats.GetScore());
+
+			stats.IncrementGems(3);
+			stats.SetCoinMultiplier(2);
+			stats.IncrementGems(3);
+			Assert.Equal(9, stats.GetGems());
+
+			stats.IncrementZombieHeads();
+			stats.Reset();
+			Assert.Equal(0, stats.GetZombieHeads());
+			Assert.Equal(0, stats.GetScore());
+		}
+	}
+}
