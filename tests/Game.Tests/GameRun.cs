@@ -49,10 +49,13 @@ public sealed class GameRun : IDisposable
 		return Do("screen");
 	}
 
-	/// <summary>From the logo to the home screen of a first launch: declines the upsell, taps the title.</summary>
-	public GameRun ToHome()
+	/// <summary>From the logo to the home screen: on a first launch declines the upsell, then taps the title.</summary>
+	public GameRun ToHome(bool firstLaunch = true)
 	{
-		Do("wait 8", "tap btn_no", "wait 1", "tap title", "wait 3");
+		Do("wait 8");
+		if (firstLaunch)
+			Do("tap btn_no", "wait 1");
+		Do("tap title", "wait 3");
 		return this;
 	}
 
