@@ -308,9 +308,7 @@ public class ErGrenade : MonoBehaviour
 				item.isKinematic = false;
 				fake.x = Random.Range(-0.7f, 0.7f);
 				fake.y = Random.Range(0.1f, 0.3f);
-				// The multiply compounds, because fake is not reset each loop.
-				fake *= throwVelocity/2;
-				item.velocity = fake;
+				item.velocity = fake * (throwVelocity/2);
 				item.renderer.enabled = true;
 			}
 		}

@@ -30,8 +30,12 @@ public class RunTests
 			Assert.Equal(1, Stats.GetJumps());
 			game.Do("wait 1.3", "swipe down", "wait 0.2");
 			Assert.Equal(1, Stats.GetRolls());
-			// The left lane is the last: a second swipe left keeps the player there.
-			game.Do("wait 0.5", "swipe left", "wait 0.5", "swipe left", "wait 0.5");
+			game.Do("wait 0.5", "swipe left", "wait 0.5");
+			Assert.True(Player.x < -5f);
+
+			// The left lane is the last: once the chaser has dropped back, a swipe further left
+			// bumps at the edge and keeps the player there.
+			game.Do("wait 1.6", "swipe left", "wait 0.5");
 			Assert.Equal(-11f, Player.x, 1);
 			Assert.True(ErController.sInstance.GetIsRunning());
 
@@ -169,20 +173,20 @@ public class RunRuleTests
 	{
 		using (GameRun game = new GameRun().ToHome())
 		{
-			game.Do("tap btn_play", "wait 7", "swipe up", "wait 1.2");
+			// Over the first barrier, then into the left lane past the chase at the start.
+			game.Do("tap btn_play", "wait 7", "swipe up", "wait 3.5", "swipe left", "wait 0.9");
 			Assert.True(ErController.sInstance.GetIsRunning());
 
-			PlaceObstacle(new Vector3(11, 3, 5), new Vector3(4, 6, 30));
+			PlaceObstacle(new Vector3(0, 3, 5), new Vector3(4, 6, 30));
 			game.Do("swipe right", "wait 0.5");
 			Assert.True(ErController.sInstance.GetIsRunning());
-			Assert.Equal(0f, ErController.sInstance.GetTargetX());
+			Assert.Equal(-11f, ErController.sInstance.GetTargetX());
 
-			game.Do("wait 1");
-			PlaceObstacle(new Vector3(0, 3, 20), new Vector3(4, 6, 2));
+			PlaceObstacle(new Vector3(-11, 3, 20), new Vector3(4, 6, 2));
 			for (int frames = 0; frames < 60 && ErController.sInstance.GetIsRunning(); frames++)
 				Engine.Frame();
 			Assert.False(ErController.sInstance.GetIsRunning());
-			Assert.True(Stats.GetDistance() < 280);
+			Assert.True(Stats.GetDistance() < 380);
 		}
 	}
 
