@@ -50,7 +50,7 @@ public class HomeTests
 			Assert.Equal(15000, User.sInstance.GetGems());
 			Assert.Equal(1, User.sInstance.GetItemCount("Character1"));
 			Assert.Contains("/btn_play", game.Screen());
-			Assert.Equal(15000, PlayerPrefsObscuredInt("coins"));
+			Assert.Equal(15000, CodeStage.AntiCheat.PlayerPrefsObscured.GetInt("coins", -1));
 		}
 	}
 
@@ -133,10 +133,5 @@ public class HomeTests
 			game.Do("tap btn_exit", "wait 1");
 			Assert.StartsWith("screens: GuiHome, GuiOptions\n", game.Screen().Replace("\r", ""));
 		}
-	}
-
-	static int PlayerPrefsObscuredInt(string key)
-	{
-		return CodeStage.AntiCheat.PlayerPrefsObscured.GetInt(key, -1);
 	}
 }

@@ -53,7 +53,7 @@ public class CrashTests
 	static GameStats Stats { get { return User.sInstance.GetGameStats(); } }
 
 	/// <summary>A run that jumps the first barrier and then runs head-on into the wall past the first chunk.</summary>
-	static GameRun CrashIntoWall(int medpacks)
+	internal static GameRun CrashIntoWall(int medpacks)
 	{
 		GameRun game = new GameRun().ToHome();
 		User.sInstance.SetItemCount("Medpack", medpacks);
@@ -193,14 +193,10 @@ public class RunRuleTests
 	[Fact]
 	public void ContinueCostsMoreMedpacksTheMoreBagsWerePassed()
 	{
-		using (GameRun game = new GameRun().ToHome())
+		using (GameRun game = CrashTests.CrashIntoWall(5))
 		{
-			User.sInstance.SetItemCount("Medpack", 5);
-			game.Do("tap btn_play", "wait 7", "swipe up");
-			for (int frames = 0; frames < 300 && ErController.sInstance.GetIsRunning(); frames++)
-				Engine.Frame();
 			typeof(ErChunkManager).GetField("mTotalBags", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ErChunkManager.sInstance, 15);
-			game.Do("wait 1.6", "tap continue", "wait 1");
+			game.Do("tap continue", "wait 1");
 			Assert.True(ErController.sInstance.GetIsRunning());
 			Assert.Equal(3, User.sInstance.GetItemCount("Medpack"));
 		}
