@@ -204,7 +204,6 @@ namespace UnityEngine
 		static void Set(string key, string type, string value)
 		{
 			sPrefs[key] = new string[] { type, value };
-			Save();
 		}
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
@@ -217,8 +216,8 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) { Set(key, "float", value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, "string", value ?? ""); }
 		public static bool HasKey(string key) { return sPrefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { sPrefs.Remove(key); Save(); }
-		public static void DeleteAll() { sPrefs.Clear(); Save(); }
+		public static void DeleteKey(string key) { sPrefs.Remove(key); }
+		public static void DeleteAll() { sPrefs.Clear(); }
 		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(sPrefs)); }
 	}
 

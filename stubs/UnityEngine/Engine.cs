@@ -57,7 +57,8 @@ namespace UnityEngine
 			Application.LoadNow(0, null);
 		}
 
-		// Quitting the player: OnApplicationQuit, then every object is destroyed.
+		// Quitting the player: OnApplicationQuit, then every object is destroyed and, as the engine
+		// does on quit, the PlayerPrefs are written.
 		public static void Quit()
 		{
 			SendToAll("OnApplicationQuit", null);
@@ -70,6 +71,8 @@ namespace UnityEngine
 			sInvokes.Clear();
 			sDestroys.Clear();
 			sMouseDown = sMouseUp = null;
+			if (DataFolder != null)
+				PlayerPrefs.Save();
 		}
 
 		public static void SendToAll(string message, object arg)
