@@ -330,13 +330,13 @@ public class ErChunkManager : MonoBehaviour {
                 wasUnderGround = true;
                 int x = ZKSRandom.Range(1, undergroundChunks.Length - 1);
                 CreateUnderGround(x, attachedTo);
-                outData = chunks[x];
+                outData = undergroundChunks[x];
             }
             else if (mUndergroundChunkCount == undergroundChunkCount)
             {
                 int ch = undergroundChunks.Length - 1;
                 CreateUnderGround(ch, attachedTo);
-                outData = chunks[ch];
+                outData = undergroundChunks[ch];
                 mIsUnderGround = false;
                 wasUnderGround = true;
             }

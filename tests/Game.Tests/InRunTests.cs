@@ -136,6 +136,8 @@ public class InRunTests
 			Assert.True(ErController.sInstance.GetIsRunning());
 			Assert.Equal(1, Stats.GetUndergrounds());
 			Assert.True(ErController.sInstance.GetIsUnderground());
+			// The developer's chunk display names the last two chunks built.
+			Assert.Contains("gui: Label: safe_a:ug_mid:", game.Do("wait 2", "screen"));
 		}
 	}
 
