@@ -1,6 +1,7 @@
 // The start's commands, one a line; Execute returns the text to print (null after quit):
 //   wait SECONDS, tap NAME (or the path that screen prints), swipe left|right|up|down [NAME] (starting on that object), alert LABEL, gui LABEL, type TEXT,
-//   key escape, screen, quit. After each input command a few frames run so its effects show.
+//   key escape, screen (screens, texts, tappables, an open alert, playing audio, a time scale
+//   other than 1, OnGUI controls), quit. After each input command a few frames run so its effects show.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -146,6 +147,11 @@ public static class Commands
 		string[] alert = AndroidBridge.OpenAlert;
 		if (alert != null)
 			sb.AppendLine("alert: " + alert[0] + " - " + alert[1] + " [" + string.Join("] [", alert, 2, alert.Length - 2) + "]");
+		foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)))
+			if (a.isPlaying)
+				sb.AppendLine("audio: " + PathOf(a.transform) + " volume " + a.volume.ToString(CultureInfo.InvariantCulture));
+		if (Time.timeScale != 1)
+			sb.AppendLine("time scale: " + Time.timeScale.ToString(CultureInfo.InvariantCulture));
 		foreach (string control in Engine.GuiControls)
 			sb.AppendLine("gui: " + control);
 		return sb.ToString().TrimEnd();

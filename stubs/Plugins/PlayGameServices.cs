@@ -1,7 +1,8 @@
 // Stands in for the Google Play Game Services plugin (PlayGameServices, GPGManager's events,
 // GPGScore, GPGLeaderboardTimeScope, GPGToastPlacement). authenticate signs the local player in;
 // submitScore keeps the player's best score per leaderboard in <data folder>/gpg-scores.json and
-// loadScoresForLeaderboard answers it as the board's rows. The rest prints.
+// loadScoresForLeaderboard answers it as the board's rows; showLeaderboards prints every board.
+// The rest prints.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -116,6 +117,8 @@ public static class PlayGameServices
 	public static void showLeaderboards()
 	{
 		Debug.Log("PlayGameServices.showLeaderboards");
+		foreach (KeyValuePair<string, object> board in Load())
+			Debug.Log("  " + board.Key + ": 1. " + kPlayerName + " " + board.Value);
 	}
 
 	public static void unlockAchievement(string achievementId, bool showsCompletionNotification)

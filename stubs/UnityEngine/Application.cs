@@ -298,7 +298,14 @@ namespace UnityEngine
 
 	public static class AndroidJNI
 	{
-		public static IntPtr CallObjectMethod(IntPtr obj, IntPtr methodID, jvalue[] args) { return IntPtr.Zero; }
+		// Only java.util.HashMap's put has an effect: the entry shows when the map is printed.
+		public static IntPtr CallObjectMethod(IntPtr obj, IntPtr methodID, jvalue[] args)
+		{
+			AndroidJavaObject o = AndroidJavaObject.Raw(obj);
+			if (o != null && AndroidJNIHelper.MethodName(methodID) == "put")
+				o.Put(args[0].l, args[1].l);
+			return IntPtr.Zero;
+		}
 	}
 
 	public static class AndroidJNIHelper
@@ -310,16 +317,44 @@ namespace UnityEngine
 				values[i].l = args[i];
 			return values;
 		}
-		public static IntPtr GetMethodID(IntPtr javaClass, string methodName, string signature) { return IntPtr.Zero; }
+		static List<string> sMethods = new List<string>();
+		public static IntPtr GetMethodID(IntPtr javaClass, string methodName, string signature)
+		{
+			if (!sMethods.Contains(methodName))
+				sMethods.Add(methodName);
+			return (IntPtr)(sMethods.IndexOf(methodName) + 1);
+		}
+		internal static string MethodName(IntPtr methodID)
+		{
+			int i = (int)methodID - 1;
+			return i >= 0 && i < sMethods.Count ? sMethods[i] : null;
+		}
 	}
 
 	public class AndroidJavaObject : IDisposable
 	{
+		static Dictionary<int, AndroidJavaObject> sLive = new Dictionary<int, AndroidJavaObject>();
+		static int sLastId;
 		protected string mClassName;
+		object[] mArgs;
+		List<string> mEntries = new List<string>();
+		int mId;
 
 		public AndroidJavaObject(string className, params object[] args)
 		{
 			mClassName = className;
+			mArgs = args;
+			mId = ++sLastId;
+			sLive[mId] = this;
+		}
+		internal static AndroidJavaObject Raw(IntPtr obj)
+		{
+			AndroidJavaObject o;
+			return sLive.TryGetValue((int)obj, out o) ? o : null;
+		}
+		internal void Put(object key, object value)
+		{
+			mEntries.Add(key + "=" + value);
 		}
 		public FieldType GetStatic<FieldType>(string fieldName)
 		{
@@ -330,9 +365,15 @@ namespace UnityEngine
 		public void Call(string methodName, params object[] args) { Print("Call", methodName, args); }
 		public void CallStatic(string methodName, params object[] args) { Print("CallStatic", methodName, args); }
 		public IntPtr GetRawClass() { return IntPtr.Zero; }
-		public IntPtr GetRawObject() { return IntPtr.Zero; }
-		public void Dispose() { }
-		public override string ToString() { return mClassName; }
+		public IntPtr GetRawObject() { return (IntPtr)mId; }
+		public void Dispose() { sLive.Remove(mId); }
+		// As Java prints them: a String its text, a map its entries, anything else its class.
+		public override string ToString()
+		{
+			if (mClassName == "java.lang.String" && mArgs.Length == 1)
+				return mArgs[0].ToString();
+			return mClassName == "java.util.HashMap" ? "{" + string.Join(", ", mEntries) + "}" : mClassName;
+		}
 
 		void Print(string kind, string methodName, object[] args)
 		{

@@ -63,6 +63,8 @@ public class HomeTests
 			Assert.Contains("alert: Purchase Failed", game.Screen());
 			Assert.Equal(0, User.sInstance.GetItemCount("Character1"));
 			Assert.Equal(2000, User.sInstance.GetGems());
+			// Analytics reach the Java agent with their parameters.
+			Assert.Contains("AndroidJavaClass com.flurry.android.FlurryAgent CallStatic logEvent(Buy character IAP Click, {name=Unlock_Character1})", game.Log);
 		}
 	}
 
@@ -83,7 +85,7 @@ public class HomeTests
 		}
 		using (GameRun again = new GameRun(data))
 		{
-			again.Do("wait 8");
+			Assert.Contains("audio: MusicTrackManager/Menu volume 0\n", again.Do("wait 8", "screen").Replace("\r", ""));
 			Assert.True(MusicTrackManager.sInstance.IsMute());
 			Assert.True(So.und.IsMute());
 		}
@@ -132,6 +134,23 @@ public class HomeTests
 			Assert.Contains("description = \"Jumps in Single Run\"", page);
 			game.Do("tap btn_exit", "wait 1");
 			Assert.StartsWith("screens: GuiHome, GuiOptions\n", game.Screen().Replace("\r", ""));
+		}
+	}
+
+	[Fact]
+	public void TheHiddenDeveloperOverlayOnceShownAddsCoinsResetsTheUserAndStartsABag()
+	{
+		using (GameRun game = new GameRun().ToHome())
+		{
+			Assert.DoesNotContain("gui: ", game.Screen());
+			((DebugUI)Object.FindObjectOfType(typeof(DebugUI))).isHidden = false;
+			game.Do("gui +1000Coins");
+			Assert.Equal(3000, User.sInstance.GetGems());
+			game.Do("gui ResetUser");
+			Assert.Equal(2000, User.sInstance.GetGems());
+			game.Do("gui bag_1", "wait 3");
+			Assert.Equal("InGame", Application.loadedLevelName);
+			Assert.Equal(0, User.sStartBagIdx);
 		}
 	}
 }

@@ -124,6 +124,19 @@ public class CrashTests
 	}
 
 	[Fact]
+	public void ARunsScoreReachesGooglePlayWhoseBoardFillsTheResultsAndShowsOnItsButton()
+	{
+		using (GameRun game = CrashIntoWall(0))
+		{
+			game.Do("tap no", "wait 2");
+			int score = User.sInstance.GetHighScore(-1);
+			Assert.Contains("leaderboard/slot0/score = \"" + score.ToString("N0", System.Globalization.CultureInfo.InvariantCulture) + "\"", game.Screen());
+			game.Do("tap googleplay", "wait 1");
+			Assert.Contains("  LEADERBOARD_ID_ANY: 1. Player " + score, game.Log);
+		}
+	}
+
+	[Fact]
 	public void PauseRestartsOrResumesAfterTheCountdownOrGoesHome()
 	{
 		using (GameRun game = new GameRun().ToHome())
@@ -232,6 +245,37 @@ public class RunRuleTests
 			stats.Reset();
 			Assert.Equal(0, stats.GetZombieHeads());
 			Assert.Equal(0, stats.GetScore());
+		}
+	}
+}
+
+public class CutsceneTests
+{
+	[Fact]
+	public void IntroOpensTheDoorMovesTheRunnersToTheirGoalsThenSendsGo()
+	{
+		using (GameRun game = new GameRun().ToHome())
+		{
+			game.Do("tap btn_play", "wait 2");
+			CutsceneManager cutscene = (CutsceneManager)Object.FindObjectOfType(typeof(CutsceneManager));
+			Assert.True(cutscene.doorRig.animation.IsPlaying("door_open"));
+			Assert.True(cutscene.soldiers[0].animation.IsPlaying("soldier_run"));
+			Assert.True(cutscene.soldiers[1].animation.IsPlaying("soldier_walk"));
+			Assert.Equal(cutscene.igorStart.position, cutscene.mPlayer.transform.position);
+			Vector3 soldier = cutscene.soldiers[0].transform.position;
+
+			// Halfway through the 2 s move.
+			game.Do("wait 2.4");
+			Assert.Equal(Vector3.Lerp(cutscene.gruntAStart.position, cutscene.gruntAGoal.position, 0.5f).z, cutscene.gruntA.transform.position.z, 0);
+			Assert.Equal(6f, cutscene.soldiers[0].transform.position.z - soldier.z, 0);
+			Assert.False(ErController.sInstance.GetIsRunning());
+
+			game.Do("wait 1.2");
+			Assert.True(ErController.sInstance.GetIsRunning());
+			Assert.False(cutscene.erFollowCamera.enabled);
+			game.Do("wait 3");
+			Assert.True(cutscene == null);
+			Assert.True(Camera.main.GetComponent<ErFollowCamera>().enabled);
 		}
 	}
 }
