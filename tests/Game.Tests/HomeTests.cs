@@ -151,6 +151,8 @@ public class HomeTests
 			game.Do("gui bag_1", "wait 3");
 			Assert.Equal("InGame", Application.loadedLevelName);
 			Assert.Equal(0, User.sStartBagIdx);
+			// The choice is a static, which a new start of the program clears.
+			User.sStartBagIdx = -1;
 		}
 	}
 }
