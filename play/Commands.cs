@@ -1,5 +1,6 @@
 // The start's commands, one a line; Execute returns the text to print (null after quit):
-//   wait SECONDS, tap NAME (or the path that screen prints), swipe left|right|up|down [NAME] (starting on that object), alert LABEL, gui LABEL, type TEXT,
+//   wait SECONDS, tap NAME (or the path that screen prints), swipe left|right|up|down [NAME] (starting on that object), alert LABEL, gui LABEL, type [#N] TEXT
+//   (the Nth text area drawn, the first without #N),
 //   key escape, screen (screens, texts, tappables, an open alert, playing audio, a time scale
 //   other than 1, OnGUI controls), quit. After each input command a few frames run so its effects show.
 using System;
@@ -39,7 +40,7 @@ public static class Commands
 			return "";
 		case "tap":
 			GameObject go = FindTappable(arg) ?? GameObject.Find(arg);
-			if (go == null)
+			if (go == null || (go.GetComponent<Collider>() != null && !go.GetComponent<Collider>().enabled))
 				return "error: no active object " + arg;
 			Engine.Tap(go);
 			break;
@@ -64,7 +65,13 @@ public static class Commands
 			Engine.PressGui(arg);
 			break;
 		case "type":
-			Engine.TypeGui(arg);
+			int area;
+			string[] typed = arg.Split(new char[] { ' ' }, 2);
+			if (typed.Length > 1 && typed[0].StartsWith("#") && int.TryParse(typed[0].Substring(1), out area))
+				arg = typed[1];
+			else
+				area = 1;
+			Engine.TypeGui(arg, area);
 			break;
 		case "key":
 			if (arg != "escape")

@@ -111,7 +111,7 @@ public class MusicTrackManager : MonoBehaviour
 		if( i < names.Length  )
 		{
 			StopCoroutine("ChangeMusic");
-			StartCoroutine(ChangeMusic(i));
+			StartCoroutine("ChangeMusic", i);
 		}
 	}
 	

@@ -280,11 +280,7 @@ public static class FB
 		string actionLink = "", string reference = "", Dictionary<string, string[]> properties = null,
 		FacebookDelegate callback = null)
 	{
-		if (!IsLoggedIn)
-		{
-			Answer(callback, null, "not logged in", null);
-			return;
-		}
+		// The feed dialog is the SDK's own: it takes the post logged in or not.
 		Debug.Log("FB.Feed to '" + toId + "': " + linkName + " | " + linkCaption + " | " + linkDescription +
 			" | link " + link + " | picture " + picture);
 		Answer(callback, Json.Serialize(new Dictionary<string, object> { { "id", UserId + "_1" } }), null, null);

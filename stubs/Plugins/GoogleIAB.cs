@@ -1,8 +1,7 @@
 // Stands in for the Google Play billing plugin (GoogleIAB, GoogleIABManager's events,
 // GooglePurchase, GoogleSkuInfo). Nothing is ever paid here: billing is supported, the inventory
-// holds no purchases and SKU details only for what a test put in GoogleIAB.testSkus, and a
-// purchase fails as unpaid. Only a test's own call, GoogleIAB.TestPayNext(true), makes the next
-// purchase go through. Answers arrive on the next frame through GoogleIABManager's events.
+// holds no purchases and no SKU details, and a purchase fails as unpaid. Only a test's own call,
+// GoogleIAB.TestPayNext(true), makes the next purchase go through (a new boot clears it). Answers arrive on the next frame through GoogleIABManager's events.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -60,10 +59,6 @@ public static class GoogleIABManager
 
 public static class GoogleIAB
 {
-	/// <summary>
-	/// SKU details the store answers; empty unless a test fills it.
-	/// </summary>
-	public static List<GoogleSkuInfo> testSkus = new List<GoogleSkuInfo>();
 	static bool sPayNext;
 
 	/// <summary>
@@ -83,15 +78,7 @@ public static class GoogleIAB
 	public static void queryInventory(string[] skus)
 	{
 		Debug.Log("GoogleIAB.queryInventory " + string.Join(",", skus));
-		List<GoogleSkuInfo> found = new List<GoogleSkuInfo>();
-		foreach (GoogleSkuInfo info in testSkus)
-		{
-			if (Array.IndexOf(skus, info.productId) >= 0)
-			{
-				found.Add(info);
-			}
-		}
-		PluginHost.Later(delegate { GoogleIABManager.InventoryLoaded(new List<GooglePurchase>(), found); });
+		PluginHost.Later(delegate { GoogleIABManager.InventoryLoaded(new List<GooglePurchase>(), new List<GoogleSkuInfo>()); });
 	}
 
 	public static void purchaseProduct(string sku, string developerPayload)

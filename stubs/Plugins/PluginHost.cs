@@ -29,6 +29,7 @@ public class PluginHost : MonoBehaviour
 			Parse.ParseStore.Restart();
 			PlayGameServices.Restart();
 			AndroidBridge.Restart();
+			GoogleIAB.TestPayNext(false);
 		}
 		return sHost;
 	}

@@ -208,12 +208,9 @@ namespace UnityEngine
 
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { string v = Get(key, "int"); return v != null ? int.Parse(v) : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { string v = Get(key, "float"); return v != null ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Get(key, "string") ?? defaultValue; }
 		public static void SetInt(string key, int value) { Set(key, "int", value.ToString()); }
-		public static void SetFloat(string key, float value) { Set(key, "float", value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, "string", value ?? ""); }
 		public static bool HasKey(string key) { return sPrefs.ContainsKey(key); }
 		public static void DeleteKey(string key) { sPrefs.Remove(key); }
@@ -250,7 +247,7 @@ namespace UnityEngine
 	}
 
 	// file:// addresses are read; anything else answers an error, as there is no network here.
-	public class WWW : IDisposable
+	public class WWW
 	{
 		public string url { get; private set; }
 		public string error { get; private set; }
@@ -273,7 +270,6 @@ namespace UnityEngine
 				error = e.Message;
 			}
 		}
-		public void Dispose() { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -362,7 +358,6 @@ namespace UnityEngine
 				return (FieldType)(object)new AndroidJavaObject(mClassName + "." + fieldName);
 			return default(FieldType);
 		}
-		public void Call(string methodName, params object[] args) { Print("Call", methodName, args); }
 		public void CallStatic(string methodName, params object[] args) { Print("CallStatic", methodName, args); }
 		public IntPtr GetRawClass() { return IntPtr.Zero; }
 		public IntPtr GetRawObject() { return (IntPtr)mId; }

@@ -211,8 +211,6 @@ namespace UnityEngine
 		public bool playOnAwake = true;
 		public bool mute;
 		public float volume = 1f;
-		public float pitch = 1f;
-		public AudioRolloffMode rolloffMode;
 		double mEnd = -1;
 
 		public bool isPlaying { get { return mEnd > Time.sTime || (mEnd >= 0 && loop); } }
@@ -296,12 +294,6 @@ namespace UnityEngine
 			return v;
 		}
 		public void SetTextureOffset(string propertyName, Vector2 offset) { mOffsets[propertyName] = offset; }
-		public float GetFloat(string propertyName)
-		{
-			float v;
-			mFloats.TryGetValue(propertyName, out v);
-			return v;
-		}
 		public void SetFloat(string propertyName, float value) { mFloats[propertyName] = value; }
 	}
 
@@ -362,7 +354,6 @@ namespace UnityEngine
 	{
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public RenderTexture targetTexture;
-		public Color backgroundColor;
 		public float depth;
 
 		public static Camera main

@@ -15,7 +15,6 @@ namespace UnityEngine
 		public static event Action<string> Log;
 		public static string AssetsRoot { get; private set; }
 		public static string DataFolder { get; private set; }
-		public static int RandomSeed = 1;
 		public static bool QuitRequested { get; internal set; }
 
 		internal static List<GameObject> sObjects = new List<GameObject>();
@@ -49,7 +48,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			GUI.Reset();
-			Random.Seed(RandomSeed);
+			Random.Seed(1);
 			Application.Reset();
 			Layout.Reset();
 			Physics.Reset();
@@ -119,7 +118,7 @@ namespace UnityEngine
 
 		public static void KeyEscape() { Input.sEscapeNext = true; Frame(); }
 		public static void PressGui(string label) { GUI.sPress = label; Frame(); }
-		public static void TypeGui(string text) { GUI.sType = text; Frame(); }
+		public static void TypeGui(string text, int area) { GUI.sType = text; GUI.sTypeArea = area; Frame(); }
 		public static List<string> GuiControls { get { return GUI.sLast; } }
 		public static bool Receives(MonoBehaviour b, string message) { return FindMethod(b.GetType(), message) != null; }
 

@@ -1,6 +1,7 @@
 // Stands in for the engine's immediate GUI. Nothing is drawn: each OnGUI pass records the
 // controls it draws ("Button: Send"); a Button answers true in the pass after the host pressed
-// its label, and the next TextArea drawn after the host typed answers that text.
+// its label, and the host's typed text goes to the TextArea it names by its order in a pass (the
+// first by default).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,6 +12,7 @@ namespace UnityEngine
 
 		internal static List<string> sControls = new List<string>(), sLast = new List<string>();
 		internal static string sPress, sType;
+		internal static int sTypeArea = 1, sAreas;
 
 		public static GUISkin skin { get; set; }
 
@@ -22,7 +24,11 @@ namespace UnityEngine
 			skin = null;
 		}
 
-		internal static void BeginPass() { sControls = new List<string>(); }
+		internal static void BeginPass()
+		{
+			sControls = new List<string>();
+			sAreas = 0;
+		}
 		internal static void EndPass()
 		{
 			sLast = sControls;
@@ -50,7 +56,7 @@ namespace UnityEngine
 		}
 		public static string TextArea(Rect position, string text)
 		{
-			if (sType != null)
+			if (sType != null && ++sAreas == sTypeArea)
 			{
 				text = sType;
 				sType = null;

@@ -87,7 +87,6 @@ namespace UnityEngine
 		}
 
 		public string tag { get { return mTag; } set { mTag = value; } }
-		public bool CompareTag(string tag) { return mTag == tag; }
 		public Transform transform { get { return mTransform; } }
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return mActive; } }
@@ -226,7 +225,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return mGameObject; } }
 		public Transform transform { get { return mGameObject.mTransform; } }
 		public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
-		public bool CompareTag(string tag) { return mGameObject.tag == tag; }
 		public Animation animation { get { return mGameObject.animation; } }
 		public AudioSource audio { get { return mGameObject.audio; } }
 		public Collider collider { get { return mGameObject.collider; } }
@@ -290,8 +288,6 @@ namespace UnityEngine
 			return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, args), methodName);
 		}
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public enum Space { World, Self }
@@ -349,7 +345,6 @@ namespace UnityEngine
 			set { localRotation = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }

@@ -73,23 +73,6 @@ namespace UnityEngine
 		internal override Vector3 LocalExtents { get { return new Vector3(radius, radius, radius); } }
 	}
 
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-		public float height = 2f;
-		public int direction = 1;
-		internal override Vector3 LocalCenter { get { return center; } }
-		internal override Vector3 LocalExtents
-		{
-			get
-			{
-				float h = Math.Max(height * 0.5f, radius);
-				return new Vector3(direction == 0 ? h : radius, direction == 1 ? h : radius, direction == 2 ? h : radius);
-			}
-		}
-	}
-
 	public class CharacterController : Collider
 	{
 		public Vector3 center { get; set; }

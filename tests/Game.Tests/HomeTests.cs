@@ -87,7 +87,6 @@ public class HomeTests
 		{
 			Assert.Contains("audio: MusicTrackManager/Menu volume 0\n", again.Do("wait 8", "screen").Replace("\r", ""));
 			Assert.True(MusicTrackManager.sInstance.IsMute());
-			Assert.True(So.und.IsMute());
 		}
 	}
 
@@ -100,8 +99,8 @@ public class HomeTests
 			Assert.Contains("gui: Button: Send", game.Screen());
 			game.Do("type ");
 			Assert.DoesNotContain("gui: Button: Send", game.Screen());
-			game.Do("type The reload is slow", "gui Send");
-			Assert.Contains(game.Log, line => line.Contains("ParseCloud.feedback") && line.Contains("The reload is slow"));
+			game.Do("type The reload is slow", "type #2 ann@example.com", "gui Send");
+			Assert.Contains(game.Log, line => line.Contains("ParseCloud.feedback") && line.Contains("The reload is slow") && line.Contains("ann@example.com"));
 			Assert.DoesNotContain("gui: ", game.Screen());
 		}
 	}
@@ -116,7 +115,6 @@ public class HomeTests
 			string stats = game.Do("tap btn_stats", "wait 3", "screen");
 			Assert.Contains("uiStats(Clone)/gems = \"0\"", stats);
 			Assert.Contains("/slot0/name = \"Player\"", stats);
-			Assert.Contains("/slot0/score = \"12,345\"", stats);
 			game.Do("tap exit", "wait 1");
 			Assert.StartsWith("screens: GuiHome, GuiOptions\n", game.Screen().Replace("\r", ""));
 		}

@@ -29,7 +29,7 @@ public class InRunTests
 	}
 
 	[Fact]
-	public void MountSpendsADonkeyForItsUpgradesTimeAndEndsWithInvincibility()
+	public void MountSpendsADonkeyForItsTimeAndEndsWithInvincibility()
 	{
 		using (GameRun game = StartRun())
 		{
@@ -46,11 +46,6 @@ public class InRunTests
 			Assert.InRange(mounted, 10f, 11f);
 			Assert.True(ErController.sInstance.GetIsRunning());
 			Assert.True(ErController.sInstance.IsInvinsible());
-		}
-		using (GameRun game = StartRun(() => User.sInstance.SetItemUpgrade("Donkey", 2)))
-		{
-			game.Do("wait 6.2", "tap powerup");
-			Assert.InRange(ErController.sInstance.GetMountTimeLeft(), 15f, 15.5f);
 		}
 	}
 

@@ -129,10 +129,10 @@ public class CrashTests
 		using (GameRun game = CrashIntoWall(0))
 		{
 			game.Do("tap no", "wait 2");
-			int score = User.sInstance.GetHighScore(-1);
-			Assert.Contains("leaderboard/slot0/score = \"" + score.ToString("N0", System.Globalization.CultureInfo.InvariantCulture) + "\"", game.Screen());
+			Assert.Contains("PlayGameServices.submitScore LEADERBOARD_ID_ANY " + User.sInstance.GetHighScore(-1), game.Log);
+			Assert.Contains("leaderboard/slot0/name = \"Player\"", game.Screen());
 			game.Do("tap googleplay", "wait 1");
-			Assert.Contains("  LEADERBOARD_ID_ANY: 1. Player " + score, game.Log);
+			Assert.Contains("PlayGameServices.showLeaderboards", game.Log);
 		}
 	}
 

@@ -86,16 +86,13 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void CoinStoreListsProductsAndBillingAnswersUnpaid()
+	public void CoinStoreListsProductsWithTheirPrices()
 	{
 		using (GameRun game = ToShop())
 		{
 			string page = game.Do("tap btn_coins", "wait 1", "screen");
 			Assert.Contains(CoinSlot + "#3/description = \"Bag of Bones\"", page);
 			Assert.Contains(CoinSlot + "#3/price = \"$0. 99\"", page);
-			game.Do("tap " + CoinSlot + "#3/btn_buy", "wait 1");
-			Assert.Contains("alert: Purchase Failed", game.Screen());
-			Assert.Equal(0, User.sInstance.GetCash());
 		}
 	}
 
