@@ -164,6 +164,16 @@ public class CrashTests
 			Assert.Contains("screens: GuiHome", game.Screen());
 		}
 	}
+
+	[Fact]
+	public void AQuickResumeKeepsTheRunsMusic()
+	{
+		using (GameRun game = new GameRun().ToHome())
+		{
+			game.Do("tap btn_play", "wait 7.5", "tap pause", "wait 0.7", "tap exit", "wait 3");
+			Assert.Contains("audio: MusicTrackManager/Game volume 0.5", game.Screen());
+		}
+	}
 }
 
 public class RunRuleTests
