@@ -1,5 +1,6 @@
 // Stands in for the engine's physics, in a plain form: every collider is a box in world space
 // (its bounds: the box around the shape as the transform turns it). CharacterController.Move
+// first pushes its box out of any solid collider it overlaps, along the shortest way, then
 // sweeps that box against solid colliders (up, then sideways with sliding, then down), stops at
 // them, keeps isGrounded from the last Move and calls OnControllerColliderHit with the point and
 // the face normal. Each frame, before Update, the engine calls Physics.Step(dt): non-kinematic
@@ -90,6 +91,7 @@ namespace UnityEngine
 
 		public CollisionFlags Move(Vector3 motion)
 		{
+			Physics.Depenetrate(this);
 			Bounds b = bounds;
 			Vector3 start = b.center;
 			List<ControllerColliderHit> hits = new List<ControllerColliderHit>();
@@ -187,7 +189,8 @@ namespace UnityEngine
 		}
 
 		// When the box b moving by d first touches the solid box o: the part of d done, and the
-		// axis it comes in along. Boxes already deep in each other do not stop the move.
+		// axis it comes in along. Boxes already deep in each other do not stop the move (a
+		// controller is pushed out first, by Depenetrate).
 		static bool Sweep(Bounds b, Vector3 d, Bounds o, out float time, out int axis)
 		{
 			time = 0;
@@ -223,6 +226,33 @@ namespace UnityEngine
 				return false;
 			time = Math.Max(0f, enter);
 			return true;
+		}
+
+		// Pushes the mover out of each solid collider it overlaps along the axis of least
+		// penetration, as the engine's controller does before it moves.
+		internal static void Depenetrate(Collider mover)
+		{
+			foreach (Collider c in sColliders)
+			{
+				if (c == mover || c.isTrigger || !Live(c) || Own(mover, c))
+					continue;
+				Bounds b = mover.bounds, o = c.bounds;
+				if (!Overlap(b, o))
+					continue;
+				int axis = 0;
+				float push = float.PositiveInfinity;
+				for (int a = 0; a < 3; a++)
+				{
+					float plus = Axis(o.max, a) - Axis(b.min, a), minus = Axis(o.min, a) - Axis(b.max, a);
+					float d = plus < -minus ? plus : minus;
+					if (Math.Abs(d) < Math.Abs(push))
+					{
+						push = d;
+						axis = a;
+					}
+				}
+				mover.transform.position += Unit(axis, push);
+			}
 		}
 
 		// Moves b by d against the solid colliders, sliding along what it meets, at most steps

@@ -61,6 +61,20 @@ public class InRunTests
 	}
 
 	[Fact]
+	public void ARideEndingInARollLeavesThePlayerRunningOnTheFloor()
+	{
+		using (GameRun game = StartRun())
+		{
+			// The roll starts half a second before the ride ends, at about 550.
+			game.Do("wait 6.2", "tap powerup", "swipe right", "wait 3.5", "swipe left", "wait 0.5", "swipe left", "wait 5.15", "swipe down", "wait 0.5");
+			Assert.False(ErController.sInstance.GetIsMounted());
+			game.Do("wait 4.5");
+			Assert.True(ErController.sInstance.GetIsRunning());
+			Assert.InRange(ErController.sInstance.transform.position.y, -0.01f, 0.01f);
+		}
+	}
+
+	[Fact]
 	public void WithoutADonkeyThePowerUpDoesNothing()
 	{
 		using (GameRun game = StartRun(() => User.sInstance.SetItemCount("Donkey", 0)))
