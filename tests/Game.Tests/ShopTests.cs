@@ -20,11 +20,11 @@ public class ShopTests
 		using (GameRun game = ToShop())
 		{
 			string[] items = game.Screen().Split('\n').Where(line => line.Contains("store_slot") && line.Contains("/description = ")).Select(line => line.Substring(line.IndexOf('"'))).ToArray();
-			Assert.Equal(new[] { "\"Coin Doubler\"", "\"Mount\"", "\"Ammo\"", "\"Medpack\"", "\"Mount\"", "\"Cap\"", "\"Helmet\"", "\"Crown\"", "\"Vest\"", "\"Armor\"", "\"Cape\"", "\"Jeans\"", "\"Boots\"", "\"Kilt\"" }, items);
+			Assert.Equal(new[] { "\"Coin Doubler\"", "\"Mount\"", "\"Ammo\"", "\"Medpack\"", "\"Mount\"", "\"Old School\"", "\"Crossbow\"", "\"Sniper\"", "\"Shelby\"", "\"El Laser\"", "\"Noob Tube\"", "\"Mega Gun\"", "\"Cap\"", "\"Helmet\"", "\"Crown\"", "\"Vest\"", "\"Armor\"", "\"Cape\"", "\"Jeans\"", "\"Boots\"", "\"Kilt\"" }, items);
 			string page = game.Screen();
 			Assert.Contains(Slot + "#3/inventory_count = \"200\"", page);
 			Assert.Contains(Slot + "#3/buttons/price_coins = \"500\"", page);
-			Assert.Contains(Slot + "#7/locked = \"Locked\"", page);
+			Assert.Contains(Slot + "#14/locked = \"Locked\"", page);
 
 			game.Do("tap " + Slot + "#2/btn_expand", "wait 1");
 			Assert.Contains(Slot + "#2/btn_collapse", game.Screen());
@@ -59,10 +59,32 @@ public class ShopTests
 			Assert.Equal(1500, User.sInstance.GetGems());
 
 			// A costume is owned once bought.
-			game.Do("tap " + Slot + "#6/buttons/btn_buy_cash", "wait 2");
+			game.Do("tap " + Slot + "#13/buttons/btn_buy_cash", "wait 2");
 			Assert.Equal(1, User.sInstance.GetItemCount("Head0"));
 			Assert.Equal(0, User.sInstance.GetCash());
 			Assert.Contains("ui_store(Clone)/bone_count = \"0\"", game.Screen());
+		}
+	}
+
+	[Fact]
+	public void AWeaponIsBoughtOnceAndNotBeforeTheWeaponsItNeedsAreUpgraded()
+	{
+		using (GameRun game = ToShop())
+		{
+			game.Do("tap " + Slot + "#7/buttons/btn_buy_coins", "wait 2");
+			Assert.Equal(1, User.sInstance.GetItemCount("Weapon1"));
+			Assert.Equal(0, User.sInstance.GetGems());
+			string page = game.Screen();
+			Assert.Contains(Slot + "#7/buttons/price_coins = \"Unlocked\"", page);
+			Assert.DoesNotContain(Slot + "#7/buttons/btn_buy", page);
+
+			// El Laser needs Crossbow and Sniper fully upgraded: no buy buttons until then.
+			Assert.Contains(Slot + "#10/locked = \"Locked\"", page);
+			Assert.DoesNotContain(Slot + "#10/buttons/btn_buy", page);
+
+			game.Do("tap " + Slot + "#8/buttons/btn_buy_coins", "wait 2");
+			Assert.Contains("alert: Not enough Coins", game.Screen());
+			Assert.Equal(0, User.sInstance.GetItemCount("Weapon2"));
 		}
 	}
 
