@@ -108,6 +108,12 @@ public class InRunTests
 			Assert.True(Stats.GetBarrels() >= 1);
 			game.Do("wait 1.9");
 			Assert.Contains("iconBombs/bombs = \"207\"", game.Screen());
+
+			// The lone barrel at 310 breaks before the player reaches it: no bump, so no chase
+			// beyond the one the run starts with.
+			game.Do("tap World", "wait 0.5");
+			Assert.Equal(2, Stats.GetBarrels());
+			Assert.Equal(1, Stats.GetChasedCount());
 		}
 	}
 
