@@ -40,7 +40,7 @@ public static class Commands
 			return "";
 		case "tap":
 			GameObject go = FindTappable(arg) ?? GameObject.Find(arg);
-			if (go == null || (go.GetComponent<Collider>() != null && !go.GetComponent<Collider>().enabled))
+			if (go == null || (go.collider != null && !go.collider.enabled))
 				return "error: no active object " + arg;
 			Engine.Tap(go);
 			break;

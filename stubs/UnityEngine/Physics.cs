@@ -188,6 +188,12 @@ namespace UnityEngine
 			return false;
 		}
 
+		// What stops the mover: live solid colliders other than its own.
+		static bool Stops(Collider mover, Collider c)
+		{
+			return c != mover && !c.isTrigger && Live(c) && !Own(mover, c);
+		}
+
 		// When the box b moving by d first touches the solid box o: the part of d done, and the
 		// axis it comes in along. Boxes already deep in each other do not stop the move (a
 		// controller is pushed out first, by Depenetrate).
@@ -234,7 +240,7 @@ namespace UnityEngine
 		{
 			foreach (Collider c in sColliders)
 			{
-				if (c == mover || c.isTrigger || !Live(c) || Own(mover, c))
+				if (!Stops(mover, c))
 					continue;
 				Bounds b = mover.bounds, o = c.bounds;
 				if (!Overlap(b, o))
@@ -269,7 +275,7 @@ namespace UnityEngine
 				{
 					float time;
 					int axis;
-					if (c == mover || c.isTrigger || !Live(c) || Own(mover, c))
+					if (!Stops(mover, c))
 						continue;
 					if (Sweep(b, d, c.bounds, out time, out axis) && time < best)
 					{
