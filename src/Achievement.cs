@@ -853,7 +853,7 @@ public class Achievement : MonoBehaviour
 	}
 	
 	public void AchievementUnlock(string id) {
-		id.Trim();
+		id = id.Trim();
 		User.sInstance.UnlockAchievement( id );
 	}
 	
@@ -992,7 +992,7 @@ public class Achievement : MonoBehaviour
 			}
 			break;
 		case Type.kBumpAndRun:
-			if (mUser.GetTotalAmmoUsed() > info.amount
+			if (mUser.GetTotalBumpAndRun() > info.amount
 				&& !User.sInstance.IsAchievementUnlocked(info.achievementID))
 			{
 				info.bAchieved = true;

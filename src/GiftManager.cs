@@ -42,11 +42,14 @@ public class GiftManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Linear search by backend object id; throws if the catalogue has not loaded, because gifts is
-	/// still null then.
+	/// Linear search by backend object id; null while the catalogue has not loaded.
 	/// </summary>
 	public Gift GetGift (string objectId)
 	{
+		if (gifts == null)
+		{
+			return null;
+		}
 		foreach (Gift ig in gifts)
 		{
 			if (ig.objectId == objectId)
@@ -167,7 +170,7 @@ public class GiftManager : MonoBehaviour
 			{
 				// An empty string means success to listeners, so any failure has to be reported as
 				// a non-empty value.
-				onGiftSent (verifyTask.Exception.Source); // this is an error message
+				onGiftSent (verifyTask.IsCanceled ? "Cancelled" : verifyTask.Exception.GetBaseException ().Message);
 			}
 		}
 		else

@@ -129,8 +129,12 @@ public class ItemManager : MonoBehaviour
 				{
 					vMajor = vMinor = vBuild = 0;
 					
+					// A missing minor or build part reads as 0, so "2" is taken as "2.0.0".
+					while (item.minAppVersion.Split ('.').Length < 3)
+					{
+						item.minAppVersion += ".0";
+					}
 					p0 = 0;
-					// Each minAppVersion also needs two dots, or Substring throws here.
 					p1 = item.minAppVersion.IndexOf ('.');
 					str = item.minAppVersion.Substring (p0, p1 - p0);
 					int.TryParse (str, out vMajor);

@@ -22,6 +22,12 @@ public class PlayHavenIAPPurchaseHandler : MonoBehaviour
 		{
 			GemProductManager.sInstance.Purchase (product);
 		}
+		else
+		{
+			// No gem product to buy: the check ends here and the purchase is resolved as an error.
+			UiManager.HideLoading ();
+			CompleteVGP (purchase.productIdentifier, "error", null);
+		}
     }
 	
 	public void CompleteVGP (string productID, string appleResolution, byte[] transactionReceipt)

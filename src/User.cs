@@ -345,7 +345,7 @@ public class User : MonoBehaviour
             {
                 return -1;
             }
-            return 1;
+            return a.score < b.score ? 1 : 0;
         });
 
         if (onFBScores != null)
@@ -483,10 +483,13 @@ public class User : MonoBehaviour
 
     IEnumerator DeletAndQuit()
     {
-        System.Threading.Tasks.Task t = ParseUser.CurrentUser.DeleteAsync();
-        while (!t.IsCompleted)
+        if (ParseUser.CurrentUser != null)
         {
-            yield return null;
+            System.Threading.Tasks.Task t = ParseUser.CurrentUser.DeleteAsync();
+            while (!t.IsCompleted)
+            {
+                yield return null;
+            }
         }
         if (ParseUser.CurrentUser != null)
         {
@@ -1293,7 +1296,7 @@ public class User : MonoBehaviour
     public int GetRankBumpNGun() { return GetParseUserInt("rankBumpAndGun"); }
     public int GetRankBumpNRun() { return GetParseUserInt("rankBumpAndRun"); }
     public int GetRankJumps() { return GetParseUserInt("rankJumps"); }
-    public float GetRankNoKillDistance() { return GetParseUserInt("rankRunNoKills"); }
+    public float GetRankNoKillDistance() { return GetParseUserFloat("rankRunNoKills"); }
     public int GetRankMounts() { return GetParseUserInt("rankMounts"); }
     public int GetRankRolls() { return GetParseUserInt("rankRolls"); }
     public int GetRankZombieHeads() { return GetParseUserInt("rankZombieHeads"); }
@@ -1315,7 +1318,7 @@ public class User : MonoBehaviour
     public int GetTotalJumps() { return GetParseUserInt("totalJumps"); }
     public int GetTotalBoostsPickup() { return GetParseUserInt("totalBoostPickups"); }
     public int GetTotalBumpAndRun() { return GetParseUserInt("totalBumpAndRun"); }
-    public float GetTotalNoKillDistance() { return GetParseUserInt("totalRunNoKillls"); }
+    public float GetTotalNoKillDistance() { return GetParseUserFloat("totalRunNoKillls"); }
     public int GetTotalBumpAndGun() { return GetParseUserInt("totalBumpAndGun"); }
     public int GetTotalAmmoPickups() { return GetParseUserInt("totalAmmoPickup"); }
 

@@ -39,9 +39,8 @@ public class ui_achievement_slot : MonoBehaviour
 
 	    Color textColor = GetLevelTextColor(mAchievement.idx);
         description.text = GetAchievementLevel(mAchievement.idx);
-		// This colours the shared font material, so every TextMesh using that font turns the same
-		// colour.
-		description.font.material.color = textColor;
+		// The renderer's own material, so each row keeps the colour of its level.
+		description.renderer.material.color = textColor;
 
         descLine0.text = TextSize.ResolveTextSize(mAchievement.description, maxCharPerLine);
 

@@ -166,14 +166,13 @@ public class ui_achievement_slot_badge : MonoBehaviour
         else if (itemName == "TotalWeaponsUnlocked" ||
                  itemName == "TotalWeaponsUpgraded")
         {
-            // The two totals never call SetAchievementBackground or set bIsItem, so a later Set
-            // can overwrite them.
             if (itemName == "TotalWeaponsUnlocked")
             {
                 description.text = "Total Weapons Unlocked";
                 descLine0.text = User.sInstance.GetTotalWeaponsUnlocked().ToString();
                 descLine0.text += "/";
                 descLine1.text = Achievement.sInstance.mLevel.TotalWeaponsUnlocked.ToString();
+                SetAchievementBackground(User.sInstance.GetTotalWeaponsUnlocked() >= Achievement.sInstance.mLevel.TotalWeaponsUnlocked);
             }
             else
             {
@@ -181,7 +180,9 @@ public class ui_achievement_slot_badge : MonoBehaviour
                 descLine0.text = User.sInstance.GetTotalWeaponsUpgraded().ToString();
                 descLine0.text += "/";
                 descLine1.text = Achievement.sInstance.mLevel.TotalWeaponsUpgraded.ToString();
+                SetAchievementBackground(User.sInstance.GetTotalWeaponsUpgraded() >= Achievement.sInstance.mLevel.TotalWeaponsUpgraded);
             }
+            bIsItem = true;
         }
         else
         {

@@ -20,15 +20,10 @@ public class ui_badge_select : MonoBehaviour
 
     void OnEnable()
     {
-        // GetLevel is used from 1 as an index into badgeTextureNames. This runs before the null
-        // check below, so a missing User throws here.
-        badgeButton.texture = badgeTextureNames[User.sInstance.GetLevel() - 1];
-
-
-
-
         if (User.sInstance != null)
         {
+            // GetLevel is used from 1 as an index into badgeTextureNames.
+            badgeButton.texture = badgeTextureNames[User.sInstance.GetLevel() - 1];
             rankName.text = User.sInstance.mRankAchievement.description;
         }
 
@@ -41,7 +36,7 @@ public class ui_badge_select : MonoBehaviour
     {
         int achievedCount = 0;
         
-        if (Achievement.sInstance == null)
+        if (Achievement.sInstance == null || User.sInstance == null)
         {
             return;
         }
@@ -85,7 +80,7 @@ public class ui_badge_select : MonoBehaviour
        
 
         // Met requirements fill buttons from index 0 in order, so a button's position does not
-        // match a specific requirement.
+        // match a specific requirement; requirements met beyond the last button are not shown.
         for (int i = 0; i < filteredTypeAchievementList.Count; i++)
         {
             
@@ -95,25 +90,20 @@ public class ui_badge_select : MonoBehaviour
                || (filteredTypeAchievementList[i].type == Achievement.Type.kNoKillDistance)
                || (filteredTypeAchievementList[i].type == Achievement.Type.kScore))
             {
-                if (mRankFloatValue >= filteredTypeAchievementList[i].amount)
+                if (mRankFloatValue >= filteredTypeAchievementList[i].amount && achievedCount < AchievementButtons.Length)
                 {
-                    // Unlike the item loop, this has no bounds check, so more than
-                    // AchievementButtons.Length met stat requirements throws.
                     AchievementButtons[achievedCount].texture = achievedTextureName;
                     achievedCount++;
                 }
             }
             else
             {
-                if (mRankValue >= filteredTypeAchievementList[i].amount)
+                if (mRankValue >= filteredTypeAchievementList[i].amount && achievedCount < AchievementButtons.Length)
                 {
                     AchievementButtons[achievedCount].texture = achievedTextureName;
                     achievedCount++;
                 }
             }
-            // Only buttons up to the stat count get UpdateView; textures set later wait for some
-            // other refresh.
-            AchievementButtons[i].UpdateView();
         }
 
         for (int i = 0; i < filteredItemAchievementList.Count; i++)
@@ -164,6 +154,11 @@ public class ui_badge_select : MonoBehaviour
         for (int i = achievedCount; i < 3; i++)
         {
             AchievementButtons[i].texture = notAchievedTextureName;
+        }
+
+        for (int i = 0; i < AchievementButtons.Length; i++)
+        {
+            AchievementButtons[i].UpdateView();
         }
     }
 

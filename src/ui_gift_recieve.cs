@@ -50,6 +50,8 @@ public class ui_gift_recieve : MonoBehaviour
             
             y -= gap;
         }
+        // The scroll bound is the list's full height, so the lowest gift can be scrolled into view.
+        scroll.top = -y;
         
         UiManager.HideLoading();
         

@@ -68,6 +68,11 @@ public class ui_gift_send : MonoBehaviour
     
     void SetupGifts()
     {
+        // A failed catalogue load leaves no gifts to show.
+        if(GiftManager.sInstance.gifts == null)
+        {
+            return;
+        }
         GiftManager.sInstance.gifts.Sort();
         
         GameObject go;

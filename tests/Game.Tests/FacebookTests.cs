@@ -131,6 +131,8 @@ public class FacebookTests
 		{
 			string gifts = game.Do("tap btn_no", "wait 3", "tap btn_stats", "wait 2", "tap facebook", "wait 2", "tap gifts", "wait 3", "screen");
 			Assert.Equal(4, gifts.Split('\n').Count(line => line.Contains("gift_recieve_slot") && line.Contains("/accept")));
+			// The list scrolls as far down as its four rows of 1.2 reach.
+			Assert.Equal(4.8f, ((ui_gift_recieve)UnityEngine.Object.FindObjectOfType(typeof(ui_gift_recieve))).scroll.top, 3);
 			game.Do("tap acceptAll", "wait 1");
 			// Credited by id: Ammo to grenades, coins, a character unlock, anything else to bones.
 			Assert.Equal(9500, User.sInstance.GetGems());

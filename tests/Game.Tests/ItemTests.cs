@@ -1,4 +1,8 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Parse;
 using Xunit;
 
 public class ItemTests
@@ -29,5 +33,27 @@ public class ItemTests
 		Assert.Equal(new[] { character, smallAmmo, bigAmmo, medpack, lateMedpack, weapon }, items);
 		Assert.Equal(1, weapon.CompareTo(null));
 		Assert.Throws<System.ArgumentException>(() => weapon.CompareTo("Axe"));
+	}
+
+	[Fact]
+	public void AnItemNeedingANewerAppIsDisabledAndTheLoginStillFollows()
+	{
+		string data = Directory.CreateTempSubdirectory("game-test").FullName;
+		string catalogue = string.Join("\n", File.ReadAllLines(Path.Combine(Commands.FindAssets(), "..", "stubs", "Plugins", "parse-data.json")).Where(line => !line.TrimStart().StartsWith("//")));
+		JsonObject parse = JsonNode.Parse(catalogue).AsObject();
+		Dictionary<string, string> minimums = new Dictionary<string, string> { { "Character1", "3" }, { "Character2", "2.5" }, { "Character3", "2" } };
+		foreach (JsonNode row in parse["classes"]["Item"].AsArray())
+			if (minimums.ContainsKey((string)row["name"]))
+				row["minAppVersion"] = minimums[(string)row["name"]];
+		File.WriteAllText(Path.Combine(data, "parse-data.json"), parse.ToJsonString());
+
+		// The app is 2.4.5.
+		using (GameRun game = new GameRun(data, null, Path.Combine(data, "parse-data.json")).ToHome())
+		{
+			Assert.NotNull(ParseUser.CurrentUser);
+			Assert.False(ItemManager.sInstance.GetItem(Item.Category.kCharacter, "Character1").isEnabled);
+			Assert.False(ItemManager.sInstance.GetItem(Item.Category.kCharacter, "Character2").isEnabled);
+			Assert.True(ItemManager.sInstance.GetItem(Item.Category.kCharacter, "Character3").isEnabled);
+		}
 	}
 }
