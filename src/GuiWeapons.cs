@@ -95,6 +95,19 @@ public class GuiWeapons : UiScreen {
 					User.sInstance.SetWeaponId(ui_weapon_slot.sSelectedWeaponId);
 					ui_weapon_slot.sSelectedWeaponId = -1;
 				}
+				// Head, Legs and Torso Cache, as back commits them
+				if (ui_weapon_slot.sSelectedHeadId != -1) {
+					User.sInstance.SetHeadId(ui_weapon_slot.sSelectedHeadId);
+					ui_weapon_slot.sSelectedHeadId = -1;
+				}
+				if (ui_weapon_slot.sSelectedLegId != -1) {
+					User.sInstance.SetLegsId(ui_weapon_slot.sSelectedLegId);
+					ui_weapon_slot.sSelectedLegId = -1;
+				}
+				if (ui_weapon_slot.sSelectedTorsoId != -1) {
+					User.sInstance.SetTorsoId(ui_weapon_slot.sSelectedTorsoId);
+					ui_weapon_slot.sSelectedTorsoId = -1;
+				}
 				
 				UiManager.ShowLoading("Loading...");
 			

@@ -84,7 +84,7 @@ public class LockerTests
 	}
 
 	[Fact]
-	public void BackCommitsTheCostumePicksAndPlayStartsTheRunWithTheWeapon()
+	public void BackOrPlayCommitsTheCostumePicksAndPlayStartsTheRunWithTheWeapon()
 	{
 		using (GameRun game = ToLocker())
 		{
@@ -99,8 +99,11 @@ public class LockerTests
 		using (GameRun game = new GameRun().ToHome())
 		{
 			User.sInstance.SetItemCount("Weapon1", 1);
-			game.Do("tap btn_locker", "wait 2", Weapons + "ui_weapons_item(Clone)", "wait 1", "tap play", "wait 2");
+			User.sInstance.SetItemCount("Head0", 1);
+			game.Do("tap btn_locker", "wait 2", Weapons + "ui_weapons_item(Clone)", "wait 1", "tap head_item", Heads + "ui_weapons_item(Clone)",
+				Heads + "ui_weapons_item(Clone)#2", "wait 1", "tap play", "wait 2");
 			Assert.Equal(1, User.sInstance.GetWeaponId());
+			Assert.Equal(0, User.sInstance.GetHeadId());
 			Assert.Equal("InGame", Application.loadedLevelName);
 		}
 	}
