@@ -385,8 +385,9 @@ public class ui_weapon_upsell : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Spends the chosen currency for either the first purchase (cost index 0) or the next upgrade
-	/// (index = current upgrade); a missing entry throws.
+	/// Spends the chosen currency for either the first purchase (cost index 0) or, for an owned
+	/// weapon, the next upgrade (index = current upgrade); a missing entry throws. A prop has no
+	/// upgrades, so one already owned (bought in the shop opened from this panel) is not bought again.
 	/// </summary>
 	void Buy(bool inIsCash) {
 		Dictionary<string, string> dict = new Dictionary<string, string>();
@@ -397,6 +398,9 @@ public class ui_weapon_upsell : MonoBehaviour {
 		bool bIsOwned = false;
 		if(User.sInstance.GetItemCount(mItem.name) > 0) {
 			bIsOwned = true;
+		}
+		if(bIsOwned && mItem.category != Item.Category.kWeapon) {
+			return;
 		}
 		if(inIsCash) {
 			if (bIsOwned) {

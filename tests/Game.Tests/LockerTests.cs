@@ -35,7 +35,7 @@ public class LockerTests
 	}
 
 	[Fact]
-	public void BuyingACostumeTakesItsPriceAndTooFewBonesOffersTheCoinStore()
+	public void BuyingACostumeTakesItsPriceOnceAndTooFewBonesOffersTheCoinStore()
 	{
 		using (GameRun game = ToLocker())
 		{
@@ -47,6 +47,12 @@ public class LockerTests
 			game.Do("alert Yes", "wait 1");
 			Assert.Contains("GuiShop", game.Screen());
 			Assert.Equal(0, User.sInstance.GetItemCount("Head0"));
+
+			// Bought in that shop, the cap is not charged again on the panel left behind.
+			game.Do("tap btn_items", "wait 1", "tap ui_store(Clone)/scroll/store_slot(Clone)#13/buttons/btn_buy_coins", "wait 2",
+				"tap btn_exit", "wait 2", "tap buy_coins", "wait 1");
+			Assert.Equal(1, User.sInstance.GetItemCount("Head0"));
+			Assert.Equal(1000, User.sInstance.GetGems());
 		}
 		using (GameRun game = ToLocker())
 		{
