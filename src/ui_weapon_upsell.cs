@@ -267,6 +267,12 @@ public class ui_weapon_upsell : MonoBehaviour {
 				}
 			}
 		}
+		else {
+			// Nothing to buy or show: the old prop's buttons and preview go.
+			coinButton.SetActive(false);
+			cashButton.SetActive(false);
+			ClearItemInfo();
+		}
 		
 		cash.text = User.sInstance.GetCash().ToString ();
 		coins.text = User.sInstance.GetGems().ToString ();
@@ -316,6 +322,12 @@ public class ui_weapon_upsell : MonoBehaviour {
 				}
 			}
 		}
+		else {
+			// Nothing to buy or show: the old prop's buttons and preview go.
+			coinButton.SetActive(false);
+			cashButton.SetActive(false);
+			ClearItemInfo();
+		}
 		
 		cash.text = User.sInstance.GetCash().ToString ();
 		coins.text = User.sInstance.GetGems().ToString ();
@@ -364,6 +376,12 @@ public class ui_weapon_upsell : MonoBehaviour {
 					child.gameObject.layer = LayerMask.NameToLayer ("3DUIHome");
 				}
 			}
+		}
+		else {
+			// Nothing to buy or show: the old prop's buttons and preview go.
+			coinButton.SetActive(false);
+			cashButton.SetActive(false);
+			ClearItemInfo();
 		}
 		
 		cash.text = User.sInstance.GetCash().ToString ();
