@@ -480,8 +480,8 @@ public class Ui_in_game : MonoBehaviour
 
 			ErController.sInstance.SetMount(true, ErController.MountType.kLight, powerUpTime);
 			powerUpAnimObject.animation.Play(animButtonPress.name);
-			// Shows the count from before spending; UpdateDonkeys corrects it if it fires.
-			itemInventoryCountDisplay.text = numMounts.ToString();
+			// Shows the count left after spending, which OnMount reads back when the mount ends.
+			itemInventoryCountDisplay.text = (numMounts - 1).ToString();
 
 			powerUp.texture = "ui_btn_mount_off.png";
 			powerUp.UpdateView();
