@@ -157,7 +157,7 @@ public class GuiPaused : UiScreen
 			
 		case "exit":
 			FlurryAnalyticsManager.sInstance.TrackEvent(name + ":Click-Exit");
-			if (MusicTrackManager.sInstance && mGameMusicTrack != string.Empty)
+			if (MusicTrackManager.sInstance && !string.IsNullOrEmpty(mGameMusicTrack))
 			{
 				MusicTrackManager.sInstance.FadeIn(mGameMusicTrack);
 			}
