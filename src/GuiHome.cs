@@ -175,7 +175,7 @@ public class GuiHome : UiScreen
 			{
 				Dictionary<string, string> parameters = new Dictionary<string, string>();
 				parameters["characterId"] = User.sInstance.GetCharacterId().ToString();
-				FlurryAnalyticsManager.sInstance.TrackEvent(this.name + ":" + "Click-Play", false, parameters);
+				FlurryAnalyticsManager.sInstance.TrackEvent(this.name + ":" + "Click-GuiWeapons", false, parameters);
 				
 				sIsInput = false;
 	            // add the weapons ui

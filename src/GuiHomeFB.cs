@@ -37,8 +37,9 @@ public class GuiHomeFB : MonoBehaviour
 	
 	public void OnPress()
 	{
-		// Subscribes before any alert is shown; the handler unsubscribes itself on the next alert
-		// click.
+		// Subscribes once, before any alert is shown; the handler unsubscribes itself on the next
+		// alert click.
+		GuiAlert.onClick -= OnFBAlertClick;
 		GuiAlert.onClick += OnFBAlertClick;
 		if(!FB.IsLoggedIn)
 		{

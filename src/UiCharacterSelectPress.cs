@@ -39,10 +39,7 @@ public class UiCharacterSelectPress : MonoBehaviour
 	
 	void OnMouseUp()
 	{
-		if (GuiHome.sIsInput)
-		{
-			CancelInvoke("Press");
-		}
+		CancelInvoke("Press");
 	}
 	
 	void Press()

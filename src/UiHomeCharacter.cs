@@ -197,7 +197,7 @@ public class UiHomeCharacter : MonoBehaviour
 	
 	void OnInventoryChanged(string inName, int inAmount)
 	{
-		OnCharacterId(User.sInstance.GetCharacterId());
+		unlockIcon.SetActive(User.sInstance.GetItemCount("Character" + id) == 0);
 	}
 	
 	void VoiceOver()
