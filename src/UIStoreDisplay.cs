@@ -261,6 +261,7 @@ public class UIStoreDisplay : MonoBehaviour
 		
 		productsButton.texture = productsButtonTextures[1];
 		productsButton.UpdateView();
+		productsButton.collider.enabled = false;
 
 		helpButton.texture = helpButtonTextures[0];
 		helpButton.UpdateView();

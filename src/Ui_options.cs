@@ -70,12 +70,16 @@ public class Ui_options : MonoBehaviour
 			case "toggle":
 				if (window.activeSelf)
 				{
-					if (windowAnimCloseClip != null &&
+					if (windowAnimation &&
 						windowAnimCloseClip != null && windowAnimCloseClip.name != string.Empty)
 					{
 						windowAnimation.Play(windowAnimCloseClip.name);
 						// The window is deactivated only after the close clip finishes playing.
 						Invoke("OnWindowClose", windowAnimCloseClip.length);
+					}
+					else
+					{
+						OnWindowClose();
 					}
 				}
 				else
