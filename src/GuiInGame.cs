@@ -51,8 +51,13 @@ public class GuiInGame : UiScreen
 	
 	public override void Deactivate()
 	{
-		// Stops a running countdown so play is not resumed while the HUD is inactive.
+		// Stops a running countdown and hides its number, so play is not resumed while the HUD is
+		// inactive.
 		CancelInvoke("CountdownTimer");
+		foreach (GameObject go in mCountDown)
+		{
+			go.SetActive(false);
+		}
 		mInGameUiScript.ShowPauseBtn(false);
 		mInGameUiScript.ShowDonkeyBtn(false);
 		mInGameUiScript.ShowHud(false);
@@ -62,6 +67,13 @@ public class GuiInGame : UiScreen
 	{
 		Destroy(mInGameUi);
 		mInGameUi = null;
+		if (mCountDown != null)
+		{
+			foreach (GameObject go in mCountDown)
+			{
+				Destroy(go);
+			}
+		}
 	}
 	
 	private void Start()

@@ -16,11 +16,9 @@ public class ui_powerup_press : MonoBehaviour
     {
         if(mIsPressed == false)
         {
-            // Plays anim's default clip, not clip; clip only has to be set for the animation to
-            // play.
-            if(anim && clip && anim.clip.name != string.Empty)
+            if(anim && clip && clip.name != string.Empty)
             {
-                anim.Play(anim.clip.name);
+                anim.Play(clip.name);
             }
             
             // Blocks more taps until Press runs after delay seconds, so one press gives one
