@@ -53,6 +53,8 @@ public class ui_alert : MonoBehaviour
         }
         else btnMaybe.gameObject.SetActive(false);
 
+        btnExit.gameObject.SetActive(isExitButton);
+
         this.title.text = title;
         this.message.text = TextSize.ResolveTextSize(message, maxCharsPerLine);
     }
