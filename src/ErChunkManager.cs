@@ -220,8 +220,9 @@ public class ErChunkManager : MonoBehaviour {
                         go.rigidbody.angularVelocity = Vector3.zero;
                         go.rigidbody.isKinematic = true;
                     }
-                    go.transform.parent = transform;
                 }
+                // Parts ClearChunk hid leave their holder too, so DestroyChunk cannot pool them again.
+                go.transform.parent = transform;
                 this.mFreeParts[i].Add(go);
             }
         }

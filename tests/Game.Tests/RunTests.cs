@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -51,6 +53,7 @@ public class RunTests
 public class CrashTests
 {
 	static GameStats Stats { get { return User.sInstance.GetGameStats(); } }
+	static List<GameObject>[] Pool(string name) { return (List<GameObject>[])typeof(ErChunkManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ErChunkManager.sInstance); }
 
 	/// <summary>A run that jumps the first barrier and then runs head-on into the wall past the first chunk.</summary>
 	internal static GameRun CrashIntoWall(int medpacks)
@@ -79,6 +82,12 @@ public class CrashTests
 			Assert.True(ErController.sInstance.GetIsRunning());
 			Assert.Equal(2, User.sInstance.GetItemCount("Medpack"));
 			Assert.Equal(1, Stats.GetMedpacks());
+
+			// A restart after the continue pools each part once, whether free or in use.
+			game.Do("tap pause", "wait 1", "tap restart", "wait 0.5", "tap btn_yes", "wait 2");
+			List<GameObject>[] free = Pool("mFreeParts"), used = Pool("mUsedParts");
+			for (int i = 0; i < free.Length; i++)
+				Assert.Equal(free[i].Count + used[i].Count, free[i].Union(used[i]).Count());
 		}
 	}
 
