@@ -226,6 +226,8 @@ public class ErChaser : MonoBehaviour
 
     void OnPlayerCrash()
     {
+        // The chase's pending end would turn the catch into a slow down.
+        CancelInvoke("SlowDown");
         gameObject.SetActive(true);
         SetState(State.kCatchPlayer);
     }

@@ -118,13 +118,18 @@ public class InRunTests
 	}
 
 	[Fact]
-	public void ABumpWhileChasedEndsTheRun()
+	public void ABumpWhileChasedEndsTheRunAndAContinueStartsAWholeChase()
 	{
-		using (GameRun game = StartRun())
+		using (GameRun game = StartRun(() => User.sInstance.SetItemCount("Medpack", 1)))
 		{
 			game.Do("wait 7", "tap World", "wait 1", "tap World", "wait 1", "tap World", "wait 5.1");
 			Assert.False(ErController.sInstance.GetIsRunning());
 			Assert.True(Stats.GetChasedCount() >= 1);
+
+			// The chase ended by the crash does not cut the next one short.
+			game.Do("wait 1.3", "tap continue", "wait 3");
+			Assert.True(ErController.sInstance.GetIsRunning());
+			Assert.True(User.sInstance.GetIsChased());
 		}
 	}
 
