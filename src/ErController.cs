@@ -316,6 +316,7 @@ public class ErController : MonoBehaviour
 			mVelocityZ = 0;
 			mVelocity = Vector3.zero;
 			mVelocityY -= gravity * mGravityMultiplier * (Time.deltaTime * sTimeScale);
+			mVelocity.y = mVelocityY * (Time.deltaTime * sTimeScale);
 			mController.Move(mVelocity);
 		}
 		else if (mIsRunning)

@@ -92,6 +92,18 @@ public class CrashTests
 	}
 
 	[Fact]
+	public void ACrashInTheAirDropsThePlayerToTheFloor()
+	{
+		using (GameRun game = new GameRun().ToHome())
+		{
+			// The second jump meets the wall at 300 on its way up.
+			game.Do("tap btn_play", "wait 7", "swipe up", "wait 3.85", "swipe up", "wait 1");
+			Assert.False(ErController.sInstance.GetIsRunning());
+			Assert.InRange(ErController.sInstance.transform.position.y, -0.01f, 0.01f);
+		}
+	}
+
+	[Fact]
 	public void ContinueWithoutMedpacksGoesToBillingWhichAnswersUnpaidAndTheRunEnds()
 	{
 		using (GameRun game = CrashIntoWall(0))
