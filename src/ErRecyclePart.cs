@@ -71,6 +71,7 @@ public class ErRecyclePart : MonoBehaviour
 		// Time until the part passes, e.g. 300 / 20 + 0 gives 15 seconds.
 		float time = (myPos / runSpeed) + timeAdd;
 		CancelInvoke("Recycle");
+		Invoke("Recycle", time);
     }
     
     private void OnPlayerCrash()

@@ -139,7 +139,11 @@ public class InRunTests
 		using (GameRun game = StartRun())
 		{
 			// Clear lanes to the magnet, ruby and hexa coin in the centre lane at 510, 630 and 680.
-			game.Do("wait 6.2", "swipe right", "wait 3.5", "swipe left", "wait 0.5", "swipe left", "wait 4.2", "swipe right", "wait 5");
+			game.Do("wait 6.2", "swipe right", "wait 3.5", "swipe left", "wait 0.5", "swipe left", "wait 4.2", "swipe right", "wait 3.8");
+			// At 700 the trees passed at 490 and 530 are back in the pool before their chunk is.
+			foreach (Transform part in GameObject.Find("Chunk_A").transform)
+				Assert.False(part.name == "20" && part.gameObject.activeSelf);
+			game.Do("wait 1.2");
 			// A crystal counts 1, the ruby 5 and the hexa coin 30.
 			Assert.Equal(1, Stats.GetGravityGems());
 			Assert.Equal(1, Stats.GetHexaCoins());
