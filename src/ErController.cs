@@ -1006,7 +1006,7 @@ public class ErController : MonoBehaviour
 				{
 					Invoke("BlinkMount", 0.06f);
 				}
-				else
+				else if (mMountDuration != -1)
 				{
 					mMountTime = Time.time;
 					Invoke("BlinkMount", mMountDuration);
@@ -1190,6 +1190,7 @@ public class ErController : MonoBehaviour
 			if (mMountType == MountType.kAiriel)
 			{
 				mVelocityY = 0;
+				mController.center = mColliderOffset;
 			}
 			else
 			{
