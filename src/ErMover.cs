@@ -170,6 +170,8 @@ public class ErMover : MonoBehaviour
     
     private void OnCreate(float inTime)
     {
+        // OnEnable has just subscribed too; one subscription is kept.
+        ErController.onPauseE -= OnPause;
         ErController.onPauseE += OnPause;
         mHasPlayeyedSfx = false;
         mIsPaused = false;
