@@ -159,9 +159,10 @@ public class ErAnimation : MonoBehaviour
                 else
                 {
                     mLookbackTime -= Time.deltaTime;
-                    // The glance only starts at the very start of a loop of the plain run clip
-                    // (time exactly 0), so a due glance can wait; it never fires while dazed.
-                    if (mLookbackTime <= 0f && animation.IsPlaying(run.name) && animation[run.name].time==0)
+                    // The glance only starts at the start of a loop of the plain run clip (its
+                    // rising time wrapped past a loop end this frame), so a due glance can wait; it
+                    // never fires while dazed.
+                    if (mLookbackTime <= 0f && animation.IsPlaying(run.name) && Mathf.Repeat(animation[run.name].time, run.length) < Time.deltaTime)
                     {
                         // Range(0,100) gives 0..99; values 51..99 pick left, so left is chosen 49
                         // times in 100.
@@ -255,6 +256,7 @@ public class ErAnimation : MonoBehaviour
     {
         mLookbackAnim = null;
         animation.CrossFade(runDazed.name, bumpBlend);
+        mCurrentRun = runDazed;
     }
 
 
