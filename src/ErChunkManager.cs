@@ -242,9 +242,6 @@ public class ErChunkManager : MonoBehaviour {
 
         if (useBag)
         {
-            mMaxChunks = ZKSRandom.Range(bags[mCurrentBag].chunkCountMin, bags[mCurrentBag].chunkCountMax);
-
-
             if (User.sStartBagIdx != -1)
             {
                 // debugRunSpeed becomes the sum of speedIncrement over every bag before the start
@@ -258,6 +255,7 @@ public class ErChunkManager : MonoBehaviour {
                     i ++;
                 }
             }
+            mMaxChunks = ZKSRandom.Range(bags[mCurrentBag].chunkCountMin, bags[mCurrentBag].chunkCountMax);
             Object[] bagObjects = FindObjectsOfType(typeof(ErChunkBag));
             foreach (ErChunkBag bag in bagObjects)
             {

@@ -56,11 +56,12 @@ public class ErDestructable : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Restores the original layer on this object and its direct children and re-enables the
-	/// collider the explosion path turns off.
+	/// Restores the original layer on this object and its direct children, re-enables the
+	/// collider the explosion path turns off and forgets a heavy-mount hit.
 	/// </summary>
 	private void OnCreate(float inTime)
 	{
+		mIsBull = false;
 		if (forceBrokenLayer)
 		{
 			base.gameObject.layer = mOrigLayer;

@@ -45,7 +45,8 @@ public class ErExplosion : MonoBehaviour
 				if (collider && (!(col != null) || collider.gameObject != col.gameObject))
 				{
 					ErDestructable component = collider.gameObject.GetComponent<ErDestructable>();
-					if (component != null)
+					// One already exploded by the ray from an object below has its collider off.
+					if (component != null && collider.enabled)
 					{
 						component.OnExplode(base.transform.position, this.Force, this.radius);
 					}

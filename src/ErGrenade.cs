@@ -168,9 +168,8 @@ public class ErGrenade : MonoBehaviour
 		if (isCollideAll) {
 			explosion.transform.parent = ErChunkManager.sInstance.GetFarChunkHolder().transform;
 			mPos = transform.position;
-			// Lane snapping here differs from Update: x from 0 up to below 11 maps to 0, and any
-			// negative x maps to -11.
-			mPos.x = mPos.x >= 11f ? 11 : (mPos.x >= 0f ? 0 : -11);
+			// Snaps to the nearest lane, as Update does.
+			mPos.x = Mathf.Abs(mPos.x) <= 5.5f ? 0 : (mPos.x > 0 ? 11 : -11);
 			explosion.transform.position = mWorldBend.GetPositionWithBend(mPos);
 			explosion.SendMessage("Play", collision.collider, SendMessageOptions.DontRequireReceiver);
 			Cancel();

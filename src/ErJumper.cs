@@ -47,7 +47,8 @@ public class ErJumper: MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Jumps repeat every jumpInterval seconds until destroyed; the first comes after one interval.
+	/// Jumps repeat every jumpInterval seconds until destroyed or the player crashes; the first comes
+	/// after one interval.
 	/// </summary>
 	private void OnCreate(float inTime)
 	{
@@ -65,6 +66,7 @@ public class ErJumper: MonoBehaviour
 	private void OnCrash()
 	{
 		ErController.onCrashE -= OnCrash;
+		CancelInvoke("Jump");
 		animationNode.Play(idleAnim.name);
 		// A random start time stops animals crashing at once from idling in step.
 		animationNode[idleAnim.name].time = Random.Range(0f, animationNode[idleAnim.name].length);

@@ -25,8 +25,8 @@ public class ErShadow: MonoBehaviour
         {
 			mVec = anchor.position;
 			float offsetY = mVec.y - mRaycastHit.point.y;
-			// The shadow shrinks with height: a 10 unit height gives 0.5, and at 20 it reaches 0.
-			offsetY = 1f-(offsetY/20f);
+			// The shadow shrinks with height: a 10 unit height gives 0.5, and from 20 on it is 0.
+			offsetY = Mathf.Max(0f, 1f-(offsetY/20f));
 			// Raised 0.1 above the hit point so it does not clip into the ground.
 			mVec.y = mRaycastHit.point.y + 0.1f;
 			mVec.z += posZ;
@@ -35,9 +35,9 @@ public class ErShadow: MonoBehaviour
 				mVec.x = anchor.position.x + (mWorldBender.horizBend * 1000f);
 			}
 			transform.position = mVec;
-			mVec.x = 1f + mOrigScale.x * offsetY;
+			mVec.x = mOrigScale.x * offsetY;
 			mVec.y = 1f;
-			mVec.z = 1f + mOrigScale.z * offsetY;
+			mVec.z = mOrigScale.z * offsetY;
 			transform.localScale = mVec;
         }
     }
