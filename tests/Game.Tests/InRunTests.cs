@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -114,6 +115,18 @@ public class InRunTests
 			game.Do("tap World", "wait 0.5");
 			Assert.Equal(2, Stats.GetBarrels());
 			Assert.Equal(1, Stats.GetChasedCount());
+		}
+	}
+
+	[Fact]
+	public void EachShotgunPelletFliesAtHalfTheShotsSpeed()
+	{
+		using (GameRun game = StartRun())
+		{
+			// Nothing in the right lane stops the shot at once: run speed 50 plus 500, halved.
+			game.Do("wait 6.2", "swipe right", "wait 1", "tap World");
+			var pellets = Object.FindObjectsOfType(typeof(Rigidbody)).Cast<Rigidbody>().Where(r => r.name.StartsWith("pellet") && !r.isKinematic);
+			Assert.Equal(new[] { 275f, 275f, 275f }, pellets.Select(r => r.velocity.z));
 		}
 	}
 
