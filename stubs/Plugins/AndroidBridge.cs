@@ -21,9 +21,11 @@ public class AndroidBridge
 		}
 	}
 
+	// A new start of the player has no alert and no listeners left from the last one.
 	internal static void Restart()
 	{
 		sOpenAlert = null;
+		onAlertButtonClicked = null;
 	}
 
 	public static void ShowAlert(string title, string message, string button0, string button1 = "", string button2 = "")
