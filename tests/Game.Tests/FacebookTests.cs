@@ -21,8 +21,7 @@ public class FacebookTests
 	/// <summary>The default catalogue with Ann's user and the gifts sent to her, to Bob and by a stranger.</summary>
 	static string ParseData(string folder)
 	{
-		string catalogue = string.Join("\n", File.ReadAllLines(Path.Combine(Commands.FindAssets(), "..", "stubs", "Plugins", "parse-data.json")).Where(line => !line.TrimStart().StartsWith("//")));
-		JsonObject data = JsonNode.Parse(catalogue).AsObject();
+		JsonObject data = GameRun.Catalogue();
 		JsonObject classes = data["classes"].AsObject();
 		classes["Gift"].AsArray().Add(JsonNode.Parse(@"{""objectId"": ""giftBones"", ""name"": ""Bones"", ""Title"": ""Bones"", ""IDList"": [""bones""], ""amountList"": [5], ""order"": 4}"));
 		classes["Gift"].AsArray().Add(JsonNode.Parse(@"{""objectId"": ""giftRoach"", ""name"": ""Roach"", ""Title"": ""Roach"", ""IDList"": [""Unlock_Character1""], ""amountList"": [1], ""order"": 5}"));

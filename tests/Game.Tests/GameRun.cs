@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
 using System.Text;
 using UnityEngine;
 
@@ -21,6 +23,13 @@ public sealed class GameRun : IDisposable
 		Engine.Log += OnLog;
 		Engine.Boot(Commands.FindAssets(), DataFolder);
 		Engine.Frame();
+	}
+
+	/// <summary>The Parse stand-in's default starting data, its comment lines left out.</summary>
+	public static JsonObject Catalogue()
+	{
+		string catalogue = string.Join("\n", File.ReadAllLines(Path.Combine(Commands.FindAssets(), "..", "stubs", "Plugins", "parse-data.json")).Where(line => !line.TrimStart().StartsWith("//")));
+		return JsonNode.Parse(catalogue).AsObject();
 	}
 
 	void OnLog(string line)

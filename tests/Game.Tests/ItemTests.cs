@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text.Json.Nodes;
 using Parse;
 using Xunit;
@@ -39,8 +38,7 @@ public class ItemTests
 	public void AnItemNeedingANewerAppIsDisabledAndTheLoginStillFollows()
 	{
 		string data = Directory.CreateTempSubdirectory("game-test").FullName;
-		string catalogue = string.Join("\n", File.ReadAllLines(Path.Combine(Commands.FindAssets(), "..", "stubs", "Plugins", "parse-data.json")).Where(line => !line.TrimStart().StartsWith("//")));
-		JsonObject parse = JsonNode.Parse(catalogue).AsObject();
+		JsonObject parse = GameRun.Catalogue();
 		Dictionary<string, string> minimums = new Dictionary<string, string> { { "Character1", "3" }, { "Character2", "2.5" }, { "Character3", "2" } };
 		foreach (JsonNode row in parse["classes"]["Item"].AsArray())
 			if (minimums.ContainsKey((string)row["name"]))
